@@ -614,6 +614,7 @@ namespace CasinoGames
                 {
                     GameManager.instance.CloseApplicationInLoop();
                 });
+                return false;
             }
             else if (PlayerDataManager.GetPlayerData().isBetLock)
             {
@@ -712,6 +713,7 @@ namespace CasinoGames
         }
         public void SubmitBetInBackground()
         {
+            SubmitBet(false, false);
         }
         public void SubmitBet(bool isForceSubmit = false, bool isClickByButton = false)
         {

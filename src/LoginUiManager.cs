@@ -25,6 +25,7 @@ namespace CasinoGames
 
         private void Start()
         {
+            ShowLoginScreen(true);
             _rememberMeIcon.SetActive(PlayerDataManager.GetPlayerData().isRememberMe);
             if (PlayerDataManager.GetPlayerData().isRememberMe)
             {
@@ -35,7 +36,6 @@ namespace CasinoGames
             {
                 StartCoroutine(WaitAndSelectInputField());
             }
-            ShowLoginScreen(true);
         }
 
         private IEnumerator WaitAndSelectInputField()

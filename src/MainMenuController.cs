@@ -475,7 +475,7 @@ namespace CasinoGames
                     NativeFunctionalityIntegration.SharedInstance.ShareText(rootLink);
                     break;
                 case "logout":
-                    WebServices.instance.SendWebRequest(RequestParameters.PostRequest(WebRequestKey.LogOut, "{}", OnServerResponseFound));
+                    WebServices.instance.SendWebRequest(RequestParameters.PostRequest(WebRequestKey.LogOut, "{}"));
                     ToggleScreen(MainMenuScreens.Login, true, true);
                     if (SocketController.instance != null)
                     {

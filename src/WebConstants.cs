@@ -60,4 +60,27 @@ namespace CasinoGames
         SignUp,
         LogOut
     }
+
+    /// <summary>
+    /// The server addresses. Both point at this machine by default; the start and the tests set
+    /// them to the server they started.
+    /// </summary>
+    public static class WebConstants
+    {
+        public static string API_URL = "http://127.0.0.1:5080";
+        public static string SOCKET_URL = "ws://127.0.0.1:5080/socket";
+
+        /// <summary>
+        /// The API address of a request key, e.g. API_URL + "/api/Login". ReferralLink gives the
+        /// sign-up link to which the player's referral code is appended.
+        /// </summary>
+        public static string GetApiUrl(WebRequestKey key)
+        {
+            if (key == WebRequestKey.ReferralLink)
+            {
+                return API_URL + "/signup?referralCode=";
+            }
+            return API_URL + "/api/" + key;
+        }
+    }
 }
