@@ -53,7 +53,7 @@ namespace Example
             }
             else
             {
-                BuildNumberTable(table.transform, scene == Scenes.Spin2WinProTimer);
+                BuildNumberTable(table.transform);
             }
 
             // Texts and table buttons
@@ -280,7 +280,7 @@ namespace Example
         }
 
         /// <summary>Ten-number tables: spots are UI buttons named by their numbers.</summary>
-        private static void BuildNumberTable(Transform table, bool isSpin2Win)
+        private static void BuildNumberTable(Transform table)
         {
             Transform singles = Obj("0", table).transform;
             for (int n = 1; n <= 10; n++)
@@ -288,12 +288,6 @@ namespace Example
                 Button spot = Btn(n.ToString(), singles, n, 0);
                 Label("Text", spot.transform, n.ToString());
                 Obj("ChipsPos", spot.transform);
-            }
-            if (isSpin2Win)
-            {
-                Transform outer = Obj("4", table).transform;
-                Obj("ChipsPos", Btn("1to5", outer, 3, -1.5f).transform);
-                Obj("ChipsPos", Btn("6to10", outer, 8, -1.5f).transform);
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -114,6 +115,36 @@ namespace CasinoGames.Tests
             var content = new StringContent(JsonSerializer.Serialize(body), Encoding.UTF8, "application/json");
             HttpResponseMessage response = Http.PostAsync(Server.BaseUrl + "/admin/" + call, content).Result;
             Assert.True(response.IsSuccessStatusCode, call + ": " + response.StatusCode);
+        }
+
+        /// <summary>The path of the table scene entered last, with a trailing slash.</summary>
+        public string Scene { get; private set; }
+
+        public void EnterTable(GameTypes room, Scenes scene)
+        {
+            Click(Lobby + "Rooms/" + room);
+            WaitFor(() => Active(scene + "/Root/CloseButton"), scene.ToString());
+            Scene = scene + "/";
+        }
+
+        /// <summary>Waits for a betting window with at least that many seconds left on the countdown.</summary>
+        public void WaitForBetting(int secondsLeft = 9)
+        {
+            WaitFor(() => InGameManager.instance != null && InGameManager.instance.GetCurrentState() == "betting"
+                && InGameManager.instance.GetFlags().IsTimeAvailableToBet
+                && int.TryParse(Text(Scene + "Root/CountDown/Text"), out int left) && left >= secondsLeft, "a betting window", 40);
+        }
+
+        public void WaitForNextRound(int secondsLeft = 12)
+        {
+            string gameId = InGameManager.instance.GetTableRoomDetails().gameId;
+            WaitFor(() => InGameManager.instance.GetTableRoomDetails().gameId != gameId, "the next round", 40);
+            WaitForBetting(secondsLeft);
+        }
+
+        public double Stake(string betNumber)
+        {
+            return Builder.Get<List<BetData>>(BetHandller.instance, "_betData").First(b => b.betNumber == betNumber).totalBetAmt;
         }
 
         private static readonly (int id, int gameType, int isTakeBet)[] SeedRooms =
