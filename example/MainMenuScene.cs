@@ -188,6 +188,7 @@ namespace Example
             script.dualbuttonPopUp = Obj("Dual", message.transform, false);
             script.yesButtonText = Label("Text", Btn("YesButton", script.dualbuttonPopUp.transform, script, "OnClickOnYes").transform, "Yes");
             script.noButtonText = Label("Text", Btn("NoButton", script.dualbuttonPopUp.transform, script, "OnClickOnNo").transform, "No");
+            Btn("CloseButton", message.transform, script, "ExecuteDefaultMethod");
             return message;
         }
     }

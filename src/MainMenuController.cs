@@ -476,6 +476,7 @@ namespace CasinoGames
                     break;
                 case "logout":
                     WebServices.instance.SendWebRequest(RequestParameters.PostRequest(WebRequestKey.LogOut, "{}"));
+                    PlayerDataManager.Logout();
                     ToggleScreen(MainMenuScreens.Login, true, true);
                     if (SocketController.instance != null)
                     {

@@ -187,14 +187,165 @@ namespace CasinoGames.Tests
             run.Click(Lobby + "WalletMenu/Referral");
             Assert.True(run.Active("MainMenu/Root/Referral"));
 
-            string printed = run.Do("click MainMenu/Root/Referral/ShareButton") + StandInHost.Output;
-            run.Wait(0.1f);
-            Assert.Contains(StandInHost.SharedTexts, text => text == run.Server.BaseUrl + "/signup?referralCode=" + PlayerDataManager.GetPlayerData().referralCode);
+            run.Click("MainMenu/Root/Referral/ShareButton");
+            Assert.Equal(new[] { run.Server.BaseUrl + "/signup?referralCode=PLAYER1" }, StandInHost.SharedTexts);
 
             run.Click(Lobby + "WalletButton");
             run.Click(Lobby + "WalletMenu/Logout");
             Assert.True(run.Active(LoginPanel + "LoginButton"));
             run.WaitFor(() => !SocketController.instance.IsConnected(), "the socket closed");
+            Assert.Null(PlayerDataManager.GetPlayerData().token);
+            run.Login();
+        }
+    
+        [Fact]
+        public void M8_AddCash_ChecksAmountRefNoAndScreenshot_ThenUploadsTheForm()
+        {
+            using var run = new GameRun();
+            run.Login();
+            const string add = "MainMenu/Root/AddCash/AddCashPanel/";
+            const string pay = "MainMenu/Root/AddCash/PaymentPanel/";
+            run.Click(Lobby + "WalletButton");
+            run.Click(Lobby + "WalletMenu/Recharge");
+            run.Click(add + "AddButton");
+            Assert.Equal("Please enter amount to add.", run.Text(MenuMessage + "Text"));
+            run.Click(MenuMessage + "Single/OkButton");
+
+            run.Click(add + "Amount500");
+            Assert.Equal("500", run.Text(add + "Amount"));
+            run.Click(add + "AddButton");
+            Assert.True(run.Active(pay + "ConfirmButton"));
+            Assert.Equal("casino@upi", run.Text(pay + "Upi"));
+            Assert.Equal("500 Rs.", run.Text(pay + "AddCashText"));
+            run.Click(pay + "CopyButton");
+            Assert.Equal("casino@upi", GUIUtility.systemCopyBuffer);
+
+            run.Click(pay + "ConfirmButton");
+            Assert.Equal("Please enter Ref No.", run.Text(MenuMessage + "Text"));
+            run.Click(MenuMessage + "Single/OkButton");
+            run.Type(pay + "RefNo", "TX123");
+            run.Click(pay + "ConfirmButton");
+            Assert.Equal("Screenshot should not be empty.", run.Text(MenuMessage + "Text"));
+            run.Click(MenuMessage + "Single/OkButton");
+
+            string picture = Path.Combine(run.DataPath, "receipt.png");
+            var texture = new Texture2D(3, 2);
+            texture.SetPixels(Enumerable.Repeat(Color.red, 6).ToArray());
+            File.WriteAllBytes(picture, texture.EncodeToPNG());
+            run.Do("gallery " + picture);
+            run.Click(pay + "UploadButton");
+            run.WaitFor(() => run.Active(pay + "Screenshot"), "the picked screenshot");
+            run.Click(pay + "Screenshot/RemoveButton");
+            Assert.False(run.Active(pay + "Screenshot"));
+            run.Click(pay + "UploadButton");
+            run.Wait(0.3f);
+            Assert.False(run.Active(pay + "Screenshot"));
+            run.Do("gallery " + picture);
+            run.Click(pay + "UploadButton");
+            run.WaitFor(() => run.Active(pay + "Screenshot"), "the picked screenshot again");
+
+            run.Click(pay + "ConfirmButton");
+            run.WaitFor(() => !run.Active("MainMenu/Root/AddCash"), "the add cash screen closed");
+            Assert.Contains("request", run.Text(MenuMessage + "Text").ToLower());
+        }
+
+        [Fact]
+        public void M9_AddCashOnAndroid_ChecksTheAmount_ThenSendsTheRequest()
+        {
+            StandInHost.Platform = RuntimePlatform.Android;
+            try
+            {
+                using var run = new GameRun();
+                run.Login();
+                run.Click(Lobby + "WalletButton");
+                run.Click(Lobby + "WalletMenu/Withdraw");
+                Assert.True(run.Active("MainMenu/Root/Withdraw/Android/AddCashButton"));
+                Assert.False(run.Active(Lobby + "WalletMenu/Recharge"));
+                run.Click("MainMenu/Root/Withdraw/Android/AddCashButton");
+                Assert.Equal("Please enter amount", run.Text(MenuMessage + "Text"));
+                run.Click(MenuMessage + "Single/OkButton");
+                run.Type("MainMenu/Root/Withdraw/Amount", "300");
+                run.Click("MainMenu/Root/Withdraw/Android/AddCashButton");
+                run.WaitFor(() => run.Active(MenuMessage + "Text"), "the server's answer");
+                Assert.Contains("request", run.Text(MenuMessage + "Text").ToLower());
+                Assert.Equal("", run.Text("MainMenu/Root/Withdraw/Amount"));
+            }
+            finally
+            {
+                StandInHost.Platform = RuntimePlatform.WindowsPlayer;
+            }
+        }
+
+        [Fact]
+        public void M10_Withdraw_RefusesEmptyAndTooLargeAmounts_ThenRefreshesTheBalance()
+        {
+            using var run = new GameRun();
+            run.Login();
+            run.Click(Lobby + "WalletButton");
+            run.Click(Lobby + "WalletMenu/Withdraw");
+            run.Click("MainMenu/Root/Withdraw/WithdrawButton");
+            Assert.Equal("Please enter amount", run.Text(MenuMessage + "Text"));
+            run.Click(MenuMessage + "Single/OkButton");
+            run.Type("MainMenu/Root/Withdraw/Amount", "20000");
+            run.Click("MainMenu/Root/Withdraw/WithdrawButton");
+            Assert.Equal("Entered amount is greater than available balance", run.Text(MenuMessage + "Text"));
+            run.Click(MenuMessage + "Single/OkButton");
+
+            run.Type("MainMenu/Root/Withdraw/Amount", "2500");
+            run.Click("MainMenu/Root/Withdraw/WithdrawButton");
+            run.WaitFor(() => run.Text(Lobby + "Balance") == "7500", "the refreshed balance");
+            Assert.True(run.Active(MenuMessage + "Text"));
+            run.Click("MainMenu/Root/Withdraw/CloseButton");
+            Assert.False(run.Active("MainMenu/Root/Withdraw"));
+        }
+
+        [Fact]
+        public void M11_MenuScreens_BlockedAccount_Resume_KeyA_CloseAndMessages()
+        {
+            using var run = new GameRun();
+            run.WaitFor(() => run.Active(LoginPanel + "LoginButton"), "the login screen");
+            run.Type(LoginPanel + "UserName", "blocked1");
+            run.Type(LoginPanel + "Password", "pass789");
+            run.Click(LoginPanel + "LoginButton");
+            run.WaitFor(() => run.Active(MenuMessage + "Text"), "the blocked message");
+            Assert.False(run.Active(Lobby + "UserName"));
+            Assert.Equal("Your account is blocked by admin, please contact with admin to unlock your account", run.Text(MenuMessage + "Text"));
+            run.Click(MenuMessage + "Single/OkButton");
+            run.WaitFor(() => StandInHost.IsQuit, "the app to quit");
+
+            run.Boot();
+            run.Login();
+            run.Click(Lobby + "MenuButton");
+            run.Click(Lobby + "Menu/ChangePassword");
+            Assert.True(run.Active("MainMenu/Root/ChangePassword"));
+            Assert.False(run.Active(Lobby + "Menu"));
+            run.Click("MainMenu/Root/ChangePassword/CloseButton");
+
+            SocketController.instance.DisconnectSocket();
+            run.Admin("user", new { userName = "player1", totalWallet = 4321 });
+            run.SetRooms(20, 8, 110);
+            run.Wait(0.5f);
+            Assert.True(run.Active(Lobby + "Rooms/GoldenJackpot"));
+            run.Do("pause");
+            run.Do("resume");
+            run.WaitFor(() => !run.Active(Lobby + "Rooms/GoldenJackpot"), "the rooms fetched again");
+            run.WaitFor(() => PlayerDataManager.GetPlayerData().totalWallet == 4321, "the balance fetched again");
+            run.Admin("user", new { userName = "player1", totalWallet = 1234 });
+            run.Do("key A");
+            run.WaitFor(() => PlayerDataManager.GetPlayerData().totalWallet == 1234, "the balance fetched on key A");
+
+            bool yes = false, no = false;
+            MainMenuController.instance.ShowMessage("Sure?", () => yes = true, () => no = true, "Go", "");
+            Assert.Equal("Go", run.Text(MenuMessage + "Dual/YesButton/Text"));
+            Assert.Equal("No", run.Text(MenuMessage + "Dual/NoButton/Text"));
+            run.Click(MenuMessage + "Dual/YesButton");
+            Assert.True(yes && !no && !run.Active(MenuMessage + "Text"));
+            MainMenuController.instance.ShowMessage("Sure?", () => yes = false, () => no = true);
+            run.Click(MenuMessage + "CloseButton");
+            Assert.True(yes && no);
+
+            run.Click(Lobby + "CloseButton");
+            Assert.True(StandInHost.IsQuit);
         }
     }
 }
