@@ -35,7 +35,7 @@ namespace Example
             Transform zoomTarget = Obj("ZoomTarget", sceneRoot.transform).transform;
             zoomTarget.localScale = new Vector3(1.2f, 1.2f, 1);
             Transform chipsOnTable = Obj("ChipsOnTable", sceneRoot.transform).transform;
-            GameObject token = Img("Token", sceneRoot.transform, false).gameObject;
+
             BetClickDetector clickDetector = null;
             if (roulette)
             {
@@ -55,6 +55,7 @@ namespace Example
             {
                 BuildNumberTable(table.transform);
             }
+            GameObject token = Img("Token", table.transform, false).gameObject;
 
             // Texts and table buttons
             Text userName = Label("UserName", root);
