@@ -127,6 +127,22 @@ namespace CasinoGames.Tests
             Scene = scene + "/";
         }
 
+        /// <summary>
+        /// A logged-in player at a table with short rounds, once betting is open (manual mode: once its panel shows).
+        /// </summary>
+        public static GameRun AtTable(GameTypes room, Scenes scene, string user = "player1", string password = "pass123", int resultSeconds = 5)
+        {
+            var run = new GameRun();
+            run.Login(user, password);
+            run.SetRooms(16, resultSeconds);
+            run.EnterTable(room, scene);
+            if (room == GameTypes.RouletteTimerManualMode)
+                run.WaitFor(() => run.Active(run.Scene + "Root/ManualMode/SpinButton"), "the manual-mode panel");
+            else
+                run.WaitForBetting(12);
+            return run;
+        }
+
         /// <summary>Waits for a betting window with at least that many seconds left on the countdown.</summary>
         public void WaitForBetting(int secondsLeft = 9)
         {

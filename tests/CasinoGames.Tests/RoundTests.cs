@@ -16,19 +16,6 @@ namespace CasinoGames.Tests
 
         private static ResultData Result => InGameManager.instance.GetResultData();
 
-        private static GameRun AtTable(GameTypes room, Scenes scene, int resultSeconds = 5)
-        {
-            var run = new GameRun();
-            run.Login();
-            run.SetRooms(16, resultSeconds);
-            run.EnterTable(room, scene);
-            if (room == GameTypes.RouletteTimerManualMode)
-                run.WaitFor(() => run.Active(run.Scene + "Root/ManualMode/SpinButton"), "the manual-mode panel");
-            else
-                run.WaitForBetting(12);
-            return run;
-        }
-
         private static string T(GameRun run, string path) => run.Text(run.Scene + path);
 
         private static double Balance(GameRun run) => double.Parse(T(run, "Root/Balance"), CultureInfo.InvariantCulture);
@@ -67,7 +54,7 @@ namespace CasinoGames.Tests
         [Fact]
         public void G7_Result_SpinsToTheNumber_PaysTheWinWithSoundAndPopUp_AndAddsItToTheHistory()
         {
-            using var run = AtTable(GameTypes.Spin2WinProTimer, Scenes.Spin2WinProTimer, 8);
+            using var run = AtTable(GameTypes.Spin2WinProTimer, Scenes.Spin2WinProTimer, resultSeconds: 8);
             string s = run.Scene;
             string[] before = Slots(run);
             BetOnAllTen(run);

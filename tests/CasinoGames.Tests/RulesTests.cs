@@ -34,11 +34,7 @@ namespace CasinoGames.Tests
         [Fact]
         public void FunTarget_CapsEachNumberAt5000_AndDoubleUpStaysWithinTheCap()
         {
-            using var run = new GameRun();
-            run.Login();
-            run.SetRooms(16, 5);
-            run.EnterTable(GameTypes.FunTarget, Scenes.FunTarget);
-            run.WaitForBetting(12);
+            using var run = AtTable(GameTypes.FunTarget, Scenes.FunTarget);
             string s = run.Scene;
             run.Click(s + "Root/Chips/Chip500");
             for (int i = 0; i < 11; i++)
@@ -59,11 +55,7 @@ namespace CasinoGames.Tests
         [Fact]
         public void PreviousBet_IsOfferedInTheNextRound_AndPlacesLastRoundsStakes()
         {
-            using var run = new GameRun();
-            run.Login();
-            run.SetRooms(16, 5);
-            run.EnterTable(GameTypes.RouletteTimer, Scenes.RouletteTimer);
-            run.WaitForBetting(12);
+            using var run = AtTable(GameTypes.RouletteTimer, Scenes.RouletteTimer);
             string s = run.Scene;
             Assert.False(run.Interactable(s + "Root/Buttons/PrevBet"));
             run.Click(s + "Root/Chips/Chip10");

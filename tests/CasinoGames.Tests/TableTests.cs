@@ -9,16 +9,6 @@ namespace CasinoGames.Tests
     /// <summary>G1–G6: entering a table, the countdown, placing and submitting bets.</summary>
     public class TableTests
     {
-        private static GameRun AtTable(GameTypes room, Scenes scene, string user = "player1", string password = "pass123")
-        {
-            var run = new GameRun();
-            run.Login(user, password);
-            run.SetRooms(16, 5);
-            run.EnterTable(room, scene);
-            run.WaitForBetting(12);
-            return run;
-        }
-
         [Fact]
         public void G1_EnterTable_ShowsThePlayer_AndRestoresTheBetOfThisRound()
         {
