@@ -107,6 +107,9 @@ namespace CasinoGames.Tests
             Click(LoginPanel + "LoginButton");
             WaitFor(() => Active(Lobby + "UserName") && Text(Lobby + "UserName") == user, "the lobby");
             WaitFor(() => Active(Lobby + "Rooms/FunTargetTimer") || Active(Lobby + "Rooms/FunTarget"), "the rooms");
+            // Admin updates reach only a connected socket; give the server a moment to list it.
+            WaitFor(() => SocketController.instance.IsConnected(), "the socket");
+            Wait(0.5f);
         }
 
         /// <summary>Posts an admin call to the server stand-in, as its operator would.</summary>
