@@ -13,6 +13,7 @@ namespace Example
     {
         private static readonly int[] EuropeanWheel = { 0, 32, 15, 19, 4, 21, 2, 25, 17, 34, 6, 27, 13, 36, 11, 30, 8, 23, 10, 5, 24, 16, 33, 1, 20, 14, 31, 9, 22, 18, 29, 7, 28, 12, 35, 3, 26 };
         private static readonly int[] AmericanWheel = { 0, 28, 9, 26, 30, 11, 7, 20, 32, 17, 5, 22, 34, 15, 3, 24, 36, 13, 1, 37, 27, 10, 25, 29, 12, 8, 19, 31, 18, 6, 21, 33, 16, 4, 23, 35, 14, 2 };
+        public static readonly int[] RedNumbers = { 1, 3, 5, 7, 9, 12, 14, 16, 18, 19, 21, 23, 25, 27, 30, 32, 34, 36 };
         private static readonly double[] ChipAmounts = { 1, 5, 10, 50, 100, 500 };
 
         public static bool IsRoulette(Scenes scene)
@@ -243,23 +244,30 @@ namespace Example
                 Spot(streets, n + "s" + (n + 1) + "s" + (n + 2), X(n), -0.6f, 0.3f);
             }
 
+            // Outside spots are named by all the numbers they cover, ascending, joined by "_".
             Transform dozens = Obj("1", table).transform;
-            Spot(dozens, "1st12", 2.5f, -1.5f, 0.8f);
-            Spot(dozens, "2nd12", 6.5f, -1.5f, 0.8f);
-            Spot(dozens, "3rd12", 10.5f, -1.5f, 0.8f);
+            Spot(dozens, Covering(n => n <= 12), 2.5f, -1.5f, 0.8f);
+            Spot(dozens, Covering(n => n > 12 && n <= 24), 6.5f, -1.5f, 0.8f);
+            Spot(dozens, Covering(n => n > 24), 10.5f, -1.5f, 0.8f);
             Transform columns = Obj("2", table).transform;
-            Spot(columns, "col1", 13, 0, 0.8f);
-            Spot(columns, "col2", 13, 1, 0.8f);
-            Spot(columns, "col3", 13, 2, 0.8f);
+            Spot(columns, Covering(n => n % 3 == 1), 13, 0, 0.8f);
+            Spot(columns, Covering(n => n % 3 == 2), 13, 1, 0.8f);
+            Spot(columns, Covering(n => n % 3 == 0), 13, 2, 0.8f);
             Transform halves = Obj("3", table).transform;
-            Spot(halves, "1to18", 1.5f, -2.5f, 0.8f);
-            Spot(halves, "19to36", 11.5f, -2.5f, 0.8f);
+            Spot(halves, Covering(n => n <= 18), 1.5f, -2.5f, 0.8f);
+            Spot(halves, Covering(n => n > 18), 11.5f, -2.5f, 0.8f);
             Transform evenOdd = Obj("5", table).transform;
-            Spot(evenOdd, "even", 3.5f, -2.5f, 0.8f);
-            Spot(evenOdd, "odd", 9.5f, -2.5f, 0.8f);
+            Spot(evenOdd, Covering(n => n % 2 == 0), 3.5f, -2.5f, 0.8f);
+            Spot(evenOdd, Covering(n => n % 2 == 1), 9.5f, -2.5f, 0.8f);
             Transform colours = Obj("6", table).transform;
-            Spot(colours, "red", 5.5f, -2.5f, 0.8f);
-            Spot(colours, "black", 7.5f, -2.5f, 0.8f);
+            Spot(colours, Covering(RedNumbers.Contains), 5.5f, -2.5f, 0.8f);
+            Spot(colours, Covering(n => !RedNumbers.Contains(n)), 7.5f, -2.5f, 0.8f);
+        }
+
+        /// <summary>The numbers 1–36 an outside spot covers, ascending, joined by "_".</summary>
+        public static string Covering(System.Func<int, bool> covers)
+        {
+            return string.Join("_", Enumerable.Range(1, 36).Where(covers));
         }
 
         private static float X(int n)

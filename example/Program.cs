@@ -27,6 +27,9 @@ namespace Example
 
             Console.WriteLine("game server: " + address);
             Game.Boot(address);
+            // As the player does, the first scene is loaded and started before any input is taken.
+            StandInHost.RunUntil(() => StandInHost.Find("MainMenu") != null, 10);
+            StandInHost.Step();
             StandInHost.RunConsole(Console.In, Console.Out);
             server?.Stop();
             return 0;

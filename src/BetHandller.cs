@@ -593,6 +593,7 @@ namespace CasinoGames
             {
                 _balanceUI.OnRemoveBet(betData);
                 betData.RemoveBet();
+                _undoData.RemoveAll(x => x.betData == betData);
                 UpdateButtons();
             }
         }

@@ -370,7 +370,6 @@ namespace CasinoGames
                         Debug.Log("main menu parameters = " + JsonUtility.ParseIntoString((UpdateAppParameters)parameters));
                         screens[i].screenObject.GetComponent<AppUpdateManager>().DownloadApp(parameters);
                     }
-                    break;
                 }
                 else
                 {

@@ -130,20 +130,21 @@ namespace GameServer
             var betData = data?["betData"] as JsonArray ?? new JsonArray();
             if (total <= 0) total = betData.Sum(b => J.Num(b?["betAmount"]));
             var seat = room?.SeatOf(user.UserId);
+            // A later submit in the same timed game is the whole bet: the earlier stake goes back first.
+            double earlier = room != null && !room.Manual && seat.GameId == room.GameId ? seat.TotalBet : 0;
             if (room == null) error = "Room not found";
             else if (user.Status == 2) error = "Your account is blocked by admin";
             else if (user.IsBetBlock >= 2) error = BetBlockText;
             else if (!room.Manual && room.State != "betting") error = "Betting time is over";
-            else if (!room.Manual && seat.GameId == room.GameId) error = "Bet already submitted for this game";
             else if (total <= 0) error = "No bet placed";
-            else if (total > user.Wallet) error = "Insufficient balance";
+            else if (total > user.Wallet + earlier) error = "Insufficient balance";
             if (error != null)
             {
                 c.Send("ON_BET_RESPONSE_FOUND", new JsonObject { ["success"] = 0, ["message"] = error, ["data"] = null });
                 return;
             }
             if (room.Manual) { room.GameId = S.NextGameId(); room.HandId = S.NextHandId(); }
-            user.Wallet -= total;
+            user.Wallet += earlier - total;
             seat.GameId = room.GameId; seat.TotalBet = total; seat.BetData = betData.DeepClone(); seat.Win = 0; seat.Drawn = false;
             c.Send("ON_BET_RESPONSE_FOUND", new JsonObject
             {

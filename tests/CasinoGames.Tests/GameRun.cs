@@ -26,6 +26,8 @@ namespace CasinoGames.Tests
         public const string SignUpPanel = "MainMenu/Root/Login/SignUpPanel/";
         public const string Lobby = "MainMenu/Root/Lobby/";
         public const string MenuMessage = "MainMenu/Root/Message/";
+        /// <summary>The roulette spot red, named by the numbers it covers.</summary>
+        public static readonly string Red = GameScene.Covering(GameScene.RedNumbers.Contains);
         private static readonly HttpClient Http = new HttpClient();
 
         public ServerHost Server { get; }
@@ -184,6 +186,7 @@ namespace CasinoGames.Tests
 
         public void Dispose()
         {
+            string[] exceptions = StandInHost.Exceptions.ToArray();
             StandInHost.Reset(DataPath);
             Server.Stop();
             try
@@ -193,6 +196,7 @@ namespace CasinoGames.Tests
             catch (IOException)
             {
             }
+            Assert.True(exceptions.Length == 0, "the game threw:\n" + string.Join("\n", exceptions));
         }
     }
 }

@@ -193,6 +193,7 @@ namespace CasinoGames.Tests
             run.Click(Lobby + "WalletButton");
             run.Click(Lobby + "WalletMenu/Logout");
             Assert.True(run.Active(LoginPanel + "LoginButton"));
+            Assert.False(run.Active("MainMenu/Root/Lobby"));
             run.WaitFor(() => !SocketController.instance.IsConnected(), "the socket closed");
             Assert.Null(PlayerDataManager.GetPlayerData().token);
             run.Login();

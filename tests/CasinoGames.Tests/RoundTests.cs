@@ -85,8 +85,8 @@ namespace CasinoGames.Tests
             using var run = AtTable(GameTypes.AmericanRoulette, Scenes.AmericanRoulette);
             string s = run.Scene;
             run.Click(s + "Root/Chips/Chip10");
-            run.Do("tap " + s + "Table/6/red");
-            Assert.Equal(10, run.Stake("red"));
+            run.Do("tap " + s + "Table/6/" + Red);
+            Assert.Equal(10, run.Stake(Red));
             run.Click(s + "Root/Buttons/Submit");
             StandInHost.SoundsPlayed.Clear();
             WaitForSpinEnd(run);

@@ -94,6 +94,36 @@ namespace CasinoGames.Tests
         }
 
         [Fact]
+        public void G3_OutsideSpots_KeepTheOuterMinimum_AndHighlightTheNumbersTheyCover()
+        {
+            using var run = AtTable(GameTypes.RouletteTimer, Scenes.RouletteTimer);
+            string s = run.Scene;
+            run.Click(s + "Root/Chips/Chip5");
+            run.Do("tap " + s + "Table/6/" + Red);
+            Assert.Equal("Outer min bet limit is 10", run.Text(s + "Root/Strip/Text"));
+            run.Click(s + "Root/Chips/Chip10");
+            run.Do("tap " + s + "Table/1/1_2_3_4_5_6_7_8_9_10_11_12");
+            run.Do("tap " + s + "Table/6/" + Red);
+            Assert.Equal("20", run.Text(s + "Root/TotalBet"));
+            run.WaitFor(() => run.Active(s + "HighLights/1") && run.Active(s + "HighLights/36") && !run.Active(s + "HighLights/2"), "red's highlight", 5);
+        }
+
+        [Fact]
+        public void G3_ABlockedAccount_PlacesNoBet_AndOkQuits()
+        {
+            using var run = AtTable(GameTypes.FunTargetTimer, Scenes.FunTargetTimer);
+            string s = run.Scene;
+            run.Admin("user", new { userName = "player1", status = 2 });
+            run.WaitFor(() => PlayerDataManager.GetPlayerData().isAccountBlock, "the block");
+            run.Click(s + "Root/Chips/Chip10");
+            run.Do("tap " + s + "Table/0/7");
+            Assert.Equal("0", run.Text(s + "Root/TotalBet"));
+            Assert.Contains("blocked", run.Text(s + "Root/Message/Text"));
+            run.Click(s + "Root/Message/Single/OkButton");
+            run.WaitFor(() => StandInHost.IsQuit, "the app to quit");
+        }
+
+        [Fact]
         public void G3_PlaceBets_OnNumberButtons_RefusesAChipAboveTheBalance_AndRemovesByHold()
         {
             using var run = AtTable(GameTypes.FunTargetTimer, Scenes.FunTargetTimer, "player2", "pass456");
@@ -173,6 +203,23 @@ namespace CasinoGames.Tests
         }
 
         [Fact]
+        public void G5_UndoAfterARemoval_GivesNoStakeBackTwice()
+        {
+            using var run = AtTable(GameTypes.AB_Spin, Scenes.AB_Spin);
+            string s = run.Scene;
+            run.Click(s + "Root/Chips/Chip10");
+            run.Do("tap " + s + "Table/0/3");
+            run.Do("tap " + s + "Table/0/5");
+            run.Click(s + "Root/Buttons/ClearLast");
+            run.Click(s + "Root/Buttons/Undo");
+            Assert.Equal("0", run.Text(s + "Root/TotalBet"));
+            run.Do("rightclick " + s + "Table/0/3");
+            run.Click(s + "Root/Buttons/Undo");
+            Assert.Equal("0", run.Text(s + "Root/TotalBet"));
+            Assert.Equal("10000", run.Text(s + "Root/Balance"));
+        }
+
+        [Fact]
         public void G6_Submit_IsAcceptedOnce_AndARefusalLeadsBackToTheMenu()
         {
             using var run = AtTable(GameTypes.AmericanRoulette, Scenes.AmericanRoulette);
@@ -194,6 +241,30 @@ namespace CasinoGames.Tests
             Assert.Equal("Unable to submit bet : You cannot submit bet please contact with admin", run.Text(s + "Root/Message/Text"));
             run.Click(s + "Root/Message/Single/OkButton");
             run.WaitFor(() => run.Active(Lobby + "UserName"), "the main menu");
+        }
+
+        [Fact]
+        public void G6_ASubmitAfterAddedChips_ReplacesTheBetOfThisRound()
+        {
+            using var run = AtTable(GameTypes.AB_Spin, Scenes.AB_Spin);
+            string s = run.Scene;
+            run.Click(s + "Root/Chips/Chip10");
+            run.Do("tap " + s + "Table/0/3");
+            run.Click(s + "Root/Buttons/Submit");
+            run.WaitFor(() => run.Text(s + "Root/HandId") != "HandId :\n", "the accepted bet");
+            string handId = run.Text(s + "Root/HandId");
+            run.Wait(1.2f);
+            run.Do("tap " + s + "Table/0/4");
+            run.Do("key Alpha6");
+            run.Do("key Return");
+            run.WaitFor(() => PlayerDataManager.GetPlayerData().totalWallet == 9970, "the second bet taken");
+            Assert.Equal(handId, run.Text(s + "Root/HandId"));
+
+            run.Click(s + "Root/CloseButton");
+            run.WaitFor(() => run.Active(Lobby + "Rooms/AB_Spin"), "the lobby");
+            run.EnterTable(GameTypes.AB_Spin, Scenes.AB_Spin);
+            run.WaitFor(() => run.Active(s + "ChipsOnTable/Chip(Clone)/Text"), "the restored chips");
+            Assert.Equal("9970", run.Text(s + "Root/Balance"));
         }
     }
 }
