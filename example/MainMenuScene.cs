@@ -108,9 +108,9 @@ namespace Example
 
             GameObject appDownload = Obj("AppDownload", root, false);
             AppUpdateManager appUpdate = appDownload.AddComponent<AppUpdateManager>();
-            Set(appUpdate, "versionText", Label("Version", appDownload.transform));
-            Set(appUpdate, "progressText", Label("Progress", appDownload.transform));
-            Set(appUpdate, "progressBar", Img("ProgressBar", appDownload.transform));
+            Set(appUpdate, "_versionText", Label("Version", appDownload.transform));
+            Set(appUpdate, "_progressText", Label("Progress", appDownload.transform));
+            Set(appUpdate, "_progressBar", Img("ProgressBar", appDownload.transform));
 
             // Login comes after the lobby so that it is drawn over it.
             GameObject login = BuildLogin(root, controller);

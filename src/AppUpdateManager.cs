@@ -13,14 +13,14 @@ namespace CasinoGames
     /// </summary>
     public class AppUpdateManager : MonoBehaviour
     {
-        [SerializeField] Text versionText;
-        [SerializeField] Text progressText;
-        [SerializeField] Image progressBar;
+        [SerializeField] private Text _versionText;
+        [SerializeField] private Text _progressText;
+        [SerializeField] private Image _progressBar;
 
         private Coroutine _downloadRoutine;
 
         /// <summary>
-        /// Takes UpdateAppParameters. A link starting with "/" is on the API server.
+        /// Takes UpdateAppParameters.
         /// </summary>
         public void DownloadApp(object parameters)
         {
@@ -30,15 +30,11 @@ namespace CasinoGames
                 Debug.LogError("No app link to download");
                 return;
             }
-            if (versionText != null)
+            if (_versionText != null)
             {
-                versionText.text = "New version " + updateParameters.latestVersion;
+                _versionText.text = "New version " + updateParameters.latestVersion;
             }
             string url = updateParameters.apkLink;
-            if (url.StartsWith("/"))
-            {
-                url = WebConstants.API_URL + url;
-            }
             if (_downloadRoutine != null)
             {
                 StopCoroutine(_downloadRoutine);
@@ -62,15 +58,15 @@ namespace CasinoGames
                 string filePath = Path.Combine(Application.persistentDataPath, GetFileName(url));
                 File.WriteAllBytes(filePath, webRequest.downloadHandler.data);
                 ShowProgress(1);
-                if (progressText != null)
+                if (_progressText != null)
                 {
-                    progressText.text = "Download complete";
+                    _progressText.text = "Download complete";
                 }
                 Application.OpenURL("file://" + filePath);
             }
-            else if (progressText != null)
+            else if (_progressText != null)
             {
-                progressText.text = "Download failed: " + webRequest.error;
+                _progressText.text = "Download failed: " + webRequest.error;
             }
             webRequest.Dispose();
             _downloadRoutine = null;
@@ -78,13 +74,13 @@ namespace CasinoGames
 
         private void ShowProgress(float progress)
         {
-            if (progressText != null)
+            if (_progressText != null)
             {
-                progressText.text = "Downloading " + Mathf.RoundToInt(progress * 100) + "%";
+                _progressText.text = "Downloading " + Mathf.RoundToInt(progress * 100) + "%";
             }
-            if (progressBar != null)
+            if (_progressBar != null)
             {
-                progressBar.fillAmount = progress;
+                _progressBar.fillAmount = progress;
             }
         }
 

@@ -16,9 +16,5 @@ namespace CasinoGames
             betPosition = m_betPosition;
             betAmount = m_betAmount;
         }
-
-        public BetHistory()
-        {
-        }
     }
 }

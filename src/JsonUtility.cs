@@ -10,23 +10,6 @@ namespace CasinoGames
     /// </summary>
     public static class JsonUtility
     {
-        /// <summary>
-        /// LitJson only converts a JSON number into a field of the same or a wider kind. The server
-        /// may send ids as numbers or as text and amounts as whole or large numbers, so these
-        /// importers fill the client's fields either way.
-        /// </summary>
-        static JsonUtility()
-        {
-            JsonMapper.RegisterImporter<int, string>(value => value.ToString(CultureInfo.InvariantCulture));
-            JsonMapper.RegisterImporter<long, string>(value => value.ToString(CultureInfo.InvariantCulture));
-            JsonMapper.RegisterImporter<double, string>(value => value.ToString(CultureInfo.InvariantCulture));
-            JsonMapper.RegisterImporter<long, double>(value => value);
-            JsonMapper.RegisterImporter<double, int>(value => (int)value);
-            JsonMapper.RegisterImporter<string, int>(value => int.Parse(value, CultureInfo.InvariantCulture));
-            JsonMapper.RegisterImporter<string, double>(value => double.Parse(value, CultureInfo.InvariantCulture));
-            JsonMapper.RegisterImporter<string, float>(value => float.Parse(value, CultureInfo.InvariantCulture));
-        }
-
         public static string ParseIntoString(this object data)
         {
             return JsonMapper.ToJson(data);

@@ -8,8 +8,8 @@ namespace CasinoGames
     /// </summary>
     public class PlayHistoryUiManager : MonoBehaviour
     {
-        [SerializeField] Transform rowContainer;
-        [SerializeField] GameObject rowPrefab;
+        [SerializeField] private Transform rowContainer;
+        [SerializeField] private GameObject rowPrefab;
 
         private void OnEnable()
         {

@@ -18,9 +18,5 @@ namespace CasinoGames
             totalTime = m_totalTime;
             isResultCountDown = m_isResultCountDown;
         }
-
-        public ProcessedTimeData()
-        {
-        }
     }
 }

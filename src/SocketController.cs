@@ -95,15 +95,14 @@ namespace CasinoGames
         }
 
         /// <summary>
-        /// The data goes as the frame's "data" value; JSON text (an object or an array) is embedded
-        /// as that JSON value, any other text as a string. While the socket is not open the frame
-        /// waits and goes once it is open again (after the table is joined).
+        /// The data (JSON text) goes as the frame's "data" value. While the socket is not open the
+        /// frame waits and goes once it is open again (after the table is joined).
         /// </summary>
         public void SendToSocketServer(string eventName, string data)
         {
             JsonData frame = new JsonData();
             frame["event"] = eventName;
-            frame["data"] = ToJsonValue(data);
+            frame["data"] = JsonMapper.ToObject(data);
             if (IsConnected())
             {
                 _connection.outbox.Writer.TryWrite(frame.ToJson());
@@ -208,22 +207,9 @@ namespace CasinoGames
 
         private void HandleMessage(string message)
         {
-            JsonData frame;
-            try
-            {
-                frame = JsonMapper.ToObject(message);
-            }
-            catch (Exception e)
-            {
-                Debug.LogError("Unreadable socket message: " + e.Message);
-                return;
-            }
-            if (!frame.IsObject || !frame.Keys.Contains("event") || frame["event"] == null)
-            {
-                return;
-            }
+            JsonData frame = JsonMapper.ToObject(message);
             string eventName = frame["event"].ToString();
-            string data = DataText(frame);
+            string data = frame["data"].ToJson();
 
             if (eventName == SocketResponseEvents.TABLE_MESSAGE.ToString())
             {
@@ -249,39 +235,6 @@ namespace CasinoGames
             {
                 InvokeLeaveCallback();
             }
-        }
-
-        private static string DataText(JsonData frame)
-        {
-            if (!frame.Keys.Contains("data") || frame["data"] == null)
-            {
-                return "";
-            }
-            if (frame["data"].IsString)
-            {
-                return frame["data"].ToString();
-            }
-            return frame["data"].ToJson();
-        }
-
-        private static JsonData ToJsonValue(string data)
-        {
-            if (data == null)
-            {
-                return null;
-            }
-            string text = data.Trim();
-            if (text.StartsWith("{") || text.StartsWith("["))
-            {
-                try
-                {
-                    return JsonMapper.ToObject(text);
-                }
-                catch (JsonException)
-                {
-                }
-            }
-            return new JsonData(data);
         }
 
         private void InvokeLeaveCallback()

@@ -26,9 +26,5 @@ namespace CasinoGames
             textAnchor = m_textAnchor;
             colorType = m_colorType;
         }
-
-        public TextProperties()
-        {
-        }
     }
 }

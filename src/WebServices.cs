@@ -27,7 +27,7 @@ namespace CasinoGames
         }
 
         /// <summary>
-        /// JSON POST (a string body as it is, any other object serialized), form POST (a WWWForm),
+        /// JSON POST (the caller's JSON text as the body), form POST (a WWWForm),
         /// or texture GET. Once logged in every request carries "Authorization: token".
         /// </summary>
         private UnityWebRequest CreateWebRequest(APIRequests request)
@@ -43,13 +43,8 @@ namespace CasinoGames
             }
             else
             {
-                string body = request.requestData as string;
-                if (body == null)
-                {
-                    body = request.requestData == null ? "{}" : JsonUtility.ParseIntoString(request.requestData);
-                }
                 webRequest = new UnityWebRequest(request.url, "POST");
-                webRequest.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(body));
+                webRequest.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes((string)request.requestData));
                 webRequest.downloadHandler = new DownloadHandlerBuffer();
                 webRequest.SetRequestHeader("Content-Type", "application/json");
             }

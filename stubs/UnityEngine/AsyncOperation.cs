@@ -5,10 +5,5 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-
-        public virtual float progress
-        {
-            get { return isDone ? 1f : 0f; }
-        }
     }
 }

@@ -31,12 +31,7 @@ namespace UnityEngine
 
         public Ray ScreenPointToRay(Vector3 position)
         {
-            return new Ray(new Vector3(position.x, position.y, transform.position.z), Vector3.forward);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            return new Vector3(position.x, position.y, position.z - transform.position.z);
+            return new Ray(new Vector3(position.x, position.y, transform.position.z));
         }
     }
 }

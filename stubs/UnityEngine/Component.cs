@@ -30,30 +30,9 @@ namespace UnityEngine
             set { gameObjectRef.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObjectRef.tag; }
-            set { gameObjectRef.tag = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return gameObjectRef.CompareTag(tag);
-        }
-
         public T GetComponent<T>()
         {
             return gameObjectRef.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return gameObjectRef.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return gameObjectRef.GetComponents<T>();
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)

@@ -1,8 +1,8 @@
 // Part of the stand-in of the Unity engine: coroutines. A coroutine runs at once up to its first
 // yield, then is resumed by the frame loop: null (next frame), WaitForSeconds (scaled time),
-// WaitForSecondsRealtime, WaitForEndOfFrame (end of the same frame), WaitUntil / WaitWhile,
-// a nested IEnumerator (run as a sub-routine), another Coroutine (waits for its end) and an
-// AsyncOperation (waits until it is done).
+// WaitForEndOfFrame (end of the same frame), WaitUntil, a nested IEnumerator (run as a
+// sub-routine), another Coroutine (waits for its end) and an AsyncOperation (waits until it is
+// done).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -59,45 +59,6 @@ namespace UnityEngine
         public override bool keepWaiting
         {
             get { return !predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
-        }
-    }
-
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private readonly float seconds;
-        private double until = -1;
-
-        public WaitForSecondsRealtime(float seconds)
-        {
-            this.seconds = seconds;
-        }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (until < 0)
-                    until = Time.realtimeSinceStartupAsDouble + seconds;
-                if (Time.realtimeSinceStartupAsDouble < until)
-                    return true;
-                until = -1;
-                return false;
-            }
         }
     }
 

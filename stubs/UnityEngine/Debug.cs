@@ -1,5 +1,5 @@
 // Part of the stand-in of the Unity engine: Debug, the log. Log and LogWarning are dropped
-// unless the environment has CASINO_VERBOSE=1; errors and exceptions go to standard error.
+// unless the environment has CASINO_VERBOSE=1; errors go to standard error.
 using System;
 
 namespace UnityEngine
@@ -26,11 +26,6 @@ namespace UnityEngine
         public static void LogError(object message)
         {
             Console.Error.WriteLine("Error: " + message);
-        }
-
-        public static void LogException(Exception exception)
-        {
-            Console.Error.WriteLine("Exception: " + exception);
         }
     }
 

@@ -2,21 +2,17 @@
 // `rightclick` commands send them to the components of the object under the pointer.
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler
-    {
-    }
-
-    public interface IPointerDownHandler : IEventSystemHandler
+    public interface IPointerDownHandler
     {
         void OnPointerDown(PointerEventData eventData);
     }
 
-    public interface IPointerUpHandler : IEventSystemHandler
+    public interface IPointerUpHandler
     {
         void OnPointerUp(PointerEventData eventData);
     }
 
-    public interface IPointerClickHandler : IEventSystemHandler
+    public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
     }
@@ -27,10 +23,8 @@ namespace UnityEngine.EventSystems
         {
             Left = 0,
             Right = 1,
-            Middle = 2,
         }
 
         public InputButton button { get; set; }
-        public Vector2 position { get; set; }
     }
 }

@@ -159,11 +159,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            listeners.Remove(call);
-        }
-
         // Removes the runtime listeners; persistent calls stay, as in Unity.
         public void RemoveAllListeners()
         {

@@ -48,11 +48,6 @@ namespace UnityEngine
             return _tag == tag;
         }
 
-        public bool activeSelf
-        {
-            get { return activeSelfValue; }
-        }
-
         public bool activeInHierarchy
         {
             get
@@ -78,14 +73,6 @@ namespace UnityEngine
                 if (c is T t && !c.isDestroyed)
                     return t;
             return default(T);
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c) && !c.isDestroyed)
-                    return c;
-            return null;
         }
 
         public T[] GetComponents<T>()
@@ -129,20 +116,6 @@ namespace UnityEngine
             components.Add(component);
             LifeCycle.Sync(this);
             return component;
-        }
-
-        // Finds an active object by name, or by a path like "Root/Child" from a scene root.
-        public static GameObject Find(string name)
-        {
-            if (name.Contains("/"))
-            {
-                GameObject byPath = Scene.FindByPath(name.TrimStart('/'), false);
-                return byPath != null && byPath.activeInHierarchy ? byPath : null;
-            }
-            foreach (GameObject go in Scene.AllInHierarchyOrder())
-                if (go.name == name && go.activeInHierarchy)
-                    return go;
-            return null;
         }
     }
 }

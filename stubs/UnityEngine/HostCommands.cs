@@ -253,7 +253,7 @@ namespace UnityEngine
                 return;
             Vector3 position = go.transform.position;
             Input.SetPointer(position);
-            var data = new PointerEventData { button = button, position = position };
+            var data = new PointerEventData { button = button };
             int mouseButton = (int)button;
 
             var held = Stopwatch.StartNew();

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         private static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        private static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
         private static readonly bool[] mouseHeld = new bool[3];
         private static readonly bool[] mouseDown = new bool[3];
         private static readonly bool[] mouseUp = new bool[3];
@@ -28,25 +27,10 @@ namespace UnityEngine
             return keysDown.Contains(key);
         }
 
-        public static bool GetKey(KeyCode key)
-        {
-            return keysHeld.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return keysUp.Contains(key);
-        }
-
         // Any key or mouse button held.
         public static bool anyKey
         {
             get { return keysHeld.Count > 0 || mouseHeld[0] || mouseHeld[1] || mouseHeld[2]; }
-        }
-
-        public static bool anyKeyDown
-        {
-            get { return keysDown.Count > 0 || mouseDown[0] || mouseDown[1] || mouseDown[2]; }
         }
 
         public static bool GetMouseButtonDown(int button)
@@ -59,11 +43,6 @@ namespace UnityEngine
             return button >= 0 && button < 3 && mouseUp[button];
         }
 
-        public static bool GetMouseButton(int button)
-        {
-            return button >= 0 && button < 3 && mouseHeld[button];
-        }
-
         // ---- for the host ----
 
         internal static void QueueKey(KeyCode key, bool press)
@@ -72,8 +51,8 @@ namespace UnityEngine
             {
                 if (press && keysHeld.Add(key))
                     keysDown.Add(key);
-                else if (!press && keysHeld.Remove(key))
-                    keysUp.Add(key);
+                else if (!press)
+                    keysHeld.Remove(key);
             });
         }
 
@@ -110,7 +89,6 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             keysDown.Clear();
-            keysUp.Clear();
             for (int i = 0; i < 3; i++)
             {
                 mouseDown[i] = false;

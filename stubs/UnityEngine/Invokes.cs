@@ -1,5 +1,5 @@
 // Part of the stand-in of the Unity engine: MonoBehaviour.Invoke, a call of a parameterless
-// method by its name after some seconds of scaled time, and CancelInvoke / IsInvoking.
+// method by its name after some seconds of scaled time, and CancelInvoke.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -53,11 +53,6 @@ namespace UnityEngine
         internal static void Cancel(MonoBehaviour target, string methodName)
         {
             pending.RemoveAll(p => ReferenceEquals(p.target, target) && (methodName == null || p.methodName == methodName));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string methodName)
-        {
-            return pending.Exists(p => ReferenceEquals(p.target, target) && p.methodName == methodName);
         }
 
         internal static void Clear()

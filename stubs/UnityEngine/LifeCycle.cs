@@ -190,12 +190,6 @@ namespace UnityEngine
             }
         }
 
-        // All woken, living behaviours (for the host's pause/resume and tests).
-        internal static MonoBehaviour[] Behaviours()
-        {
-            return behaviours.ToArray();
-        }
-
         // ---- Destroy ----
 
         internal static void QueueDestroy(Object obj)

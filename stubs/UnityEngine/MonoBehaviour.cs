@@ -33,29 +33,14 @@ namespace UnityEngine
                 CoroutineRunner.Stop(routine);
         }
 
-        public void StopAllCoroutines()
-        {
-            CoroutineRunner.StopAll(this);
-        }
-
         public void Invoke(string methodName, float time)
         {
             Invoker.Add(this, methodName, time);
         }
 
-        public void CancelInvoke()
-        {
-            Invoker.Cancel(this, null);
-        }
-
         public void CancelInvoke(string methodName)
         {
             Invoker.Cancel(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Invoker.IsInvoking(this, methodName);
         }
     }
 }

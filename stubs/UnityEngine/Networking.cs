@@ -1,6 +1,6 @@
 // Part of the stand-in of the Unity engine: UnityEngine.Networking. UnityWebRequest sends its
-// request over one shared HttpClient on the thread pool; the outcome (result, error, response
-// code, downloaded data) is handed to the frame thread, so scripts and coroutines see the request
+// request over one shared HttpClient on the thread pool; the outcome (result, error,
+// downloaded data) is handed to the frame thread, so scripts and coroutines see the request
 // finish at the start of a frame, as in Unity.
 using System;
 using System.Collections.Generic;
@@ -56,14 +56,6 @@ namespace UnityEngine.Networking
     {
         public Texture2D texture { get; private set; }
 
-        public DownloadHandlerTexture()
-        {
-        }
-
-        public DownloadHandlerTexture(bool readable)
-        {
-        }
-
         internal override string Receive(byte[] bytes)
         {
             base.Receive(bytes);
@@ -92,12 +84,6 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; internal set; }
-
-        public override float progress
-        {
-            get { return isDone ? 1f : webRequest.downloadProgress; }
-        }
     }
 
     public class UnityWebRequest : IDisposable
@@ -128,7 +114,6 @@ namespace UnityEngine.Networking
         public bool isDone { get; private set; }
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
-        public long responseCode { get; private set; }
 
         public float downloadProgress
         {
@@ -153,18 +138,6 @@ namespace UnityEngine.Networking
             return new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer(), null);
         }
 
-        // Like Unity: the text is url-encoded and sent as a form body.
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            byte[] body = Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData ?? ""));
-            return Post(uri, body, "application/x-www-form-urlencoded");
-        }
-
-        public static UnityWebRequest Post(string uri, string postData, string contentType)
-        {
-            return Post(uri, Encoding.UTF8.GetBytes(postData ?? ""), contentType);
-        }
-
         public static UnityWebRequest Post(string uri, WWWForm formData)
         {
             return Post(uri, formData.data, formData.headers["Content-Type"]);
@@ -185,7 +158,7 @@ namespace UnityEngine.Networking
         {
             if (operation != null)
                 throw new InvalidOperationException("UnityWebRequest has already been sent; it cannot be sent again.");
-            operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            operation = new UnityWebRequestAsyncOperation();
             Task.Run(Send);
             return operation;
         }
@@ -266,7 +239,6 @@ namespace UnityEngine.Networking
         {
             if (disposed)
                 return;
-            responseCode = code;
             if (connectionError != null)
             {
                 result = Result.ConnectionError;

@@ -1,6 +1,6 @@
 // Part of the stand-in of the Unity engine: the base of every engine object, with its name,
 // Destroy (done at the end of the frame), Instantiate (a deep copy) and Unity's "fake null":
-// a destroyed object compares equal to null and is false as a bool.
+// a destroyed object compares equal to null.
 using System;
 
 namespace UnityEngine
@@ -54,11 +54,6 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        public static implicit operator bool(Object o)
-        {
-            return !IsNull(o);
-        }
-
         // Destroy: the object goes at the end of the current frame (or of the next frame when
         // called between frames).
         public static void Destroy(Object obj)
@@ -73,12 +68,6 @@ namespace UnityEngine
             LifeCycle.QueueDestroy(obj);
         }
 
-        public static Object Instantiate(Object original)
-        {
-            CheckOriginal(original);
-            return ObjectCloner.Instantiate(original, null, false, null, null);
-        }
-
         public static Object Instantiate(Object original, Transform parent)
         {
             CheckOriginal(original);
@@ -89,11 +78,6 @@ namespace UnityEngine
         {
             CheckOriginal(original);
             return ObjectCloner.Instantiate(original, null, false, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Instantiate((Object)original);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object

@@ -8,19 +8,16 @@ namespace UnityEngine
     public struct Ray
     {
         public Vector3 origin;
-        public Vector3 direction;
 
-        public Ray(Vector3 origin, Vector3 direction)
+        public Ray(Vector3 origin)
         {
             this.origin = origin;
-            this.direction = direction;
         }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
     }
 
     public class Collider2D : Behaviour
@@ -80,7 +77,7 @@ namespace UnityEngine
                     if (collider.enabled && collider.Contains(point))
                         hit = collider;
             }
-            return hit == null ? new RaycastHit2D() : new RaycastHit2D { collider = hit, point = point };
+            return hit == null ? new RaycastHit2D() : new RaycastHit2D { collider = hit };
         }
     }
 }

@@ -1,4 +1,4 @@
-// Part of the stand-in of the Unity engine: PlayerPrefs, small typed values by key, kept in
+// Part of the stand-in of the Unity engine: PlayerPrefs, small text values by key, kept in
 // PlayerPrefs.json in Application.persistentDataPath: read when the host resets, written on
 // Save.
 using System;
@@ -13,8 +13,6 @@ namespace UnityEngine
         private sealed class Store
         {
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
-            public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
         }
 
         private static Store store = new Store();
@@ -44,16 +42,8 @@ namespace UnityEngine
             File.WriteAllText(FilePath, JsonSerializer.Serialize(store));
         }
 
-        private static void Remove(string key)
-        {
-            store.strings.Remove(key);
-            store.ints.Remove(key);
-            store.floats.Remove(key);
-        }
-
         public static void SetString(string key, string value)
         {
-            Remove(key);
             store.strings[key] = value ?? "";
         }
 
@@ -62,36 +52,9 @@ namespace UnityEngine
             return store.strings.TryGetValue(key, out string value) ? value : defaultValue;
         }
 
-        public static void SetInt(string key, int value)
-        {
-            Remove(key);
-            store.ints[key] = value;
-        }
-
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            return store.ints.TryGetValue(key, out int value) ? value : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Remove(key);
-            store.floats[key] = value;
-        }
-
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return store.floats.TryGetValue(key, out float value) ? value : defaultValue;
-        }
-
         public static bool HasKey(string key)
         {
-            return store.strings.ContainsKey(key) || store.ints.ContainsKey(key) || store.floats.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Remove(key);
+            return store.strings.ContainsKey(key);
         }
 
         public static void DeleteAll()

@@ -21,11 +21,6 @@ namespace UnityEngine
             roots.Remove(go);
         }
 
-        internal static int RootIndex(GameObject go)
-        {
-            return roots.IndexOf(go);
-        }
-
         internal static GameObject[] Roots()
         {
             return roots.ToArray();

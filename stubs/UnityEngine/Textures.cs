@@ -8,9 +8,7 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        RGB24 = 3,
         RGBA32 = 4,
-        ARGB32 = 5,
     }
 
     public sealed class Texture2D : Object
@@ -19,10 +17,6 @@ namespace UnityEngine
 
         public int width { get; private set; }
         public int height { get; private set; }
-        public bool isReadable
-        {
-            get { return true; }
-        }
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
         {
@@ -38,28 +32,6 @@ namespace UnityEngine
             width = Math.Max(1, newWidth);
             height = Math.Max(1, newHeight);
             pixels = new Color[width * height];
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            return pixels[Index(x, y)];
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            pixels[Index(x, y)] = color;
-        }
-
-        private int Index(int x, int y)
-        {
-            x = Math.Clamp(x, 0, width - 1);
-            y = Math.Clamp(y, 0, height - 1);
-            return y * width + x;
-        }
-
-        public Color[] GetPixels()
-        {
-            return (Color[])pixels.Clone();
         }
 
         public void SetPixels(Color[] colors)

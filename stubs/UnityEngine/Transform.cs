@@ -28,11 +28,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public void SetParent(Transform newParent)
-        {
-            SetParent(newParent, true);
-        }
-
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
             if (ReferenceEquals(newParent, parentRef))
@@ -129,23 +124,11 @@ namespace UnityEngine
             return current;
         }
 
-        public int GetSiblingIndex()
-        {
-            return parentRef != null ? parentRef.children.IndexOf(this) : Scene.RootIndex(gameObject);
-        }
-
         public void SetAsFirstSibling()
         {
             Transform p = parentRef;
             Detach();
             Attach(p, 0);
-        }
-
-        public void SetAsLastSibling()
-        {
-            Transform p = parentRef;
-            Detach();
-            Attach(p, -1);
         }
 
         public IEnumerator GetEnumerator()

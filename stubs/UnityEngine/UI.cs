@@ -62,9 +62,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] private bool m_Interactable = true;
 
-        // The selected widget (keyboard focus), set by Select.
-        internal static Selectable selected;
-
         public bool interactable
         {
             get { return m_Interactable; }
@@ -76,9 +73,9 @@ namespace UnityEngine.UI
             return m_Interactable;
         }
 
+        // Keyboard focus: nothing here reads it.
         public virtual void Select()
         {
-            selected = this;
         }
     }
 
@@ -121,18 +118,11 @@ namespace UnityEngine.UI
     public class ScrollRect : MonoBehaviour
     {
         [SerializeField] private float m_VerticalNormalizedPosition = 1f;
-        [SerializeField] private float m_HorizontalNormalizedPosition;
 
         public float verticalNormalizedPosition
         {
             get { return m_VerticalNormalizedPosition; }
             set { m_VerticalNormalizedPosition = Mathf.Clamp01(value); }
-        }
-
-        public float horizontalNormalizedPosition
-        {
-            get { return m_HorizontalNormalizedPosition; }
-            set { m_HorizontalNormalizedPosition = Mathf.Clamp01(value); }
         }
     }
 }
