@@ -117,7 +117,6 @@ namespace GameServer
         void ReplaceRooms(JsonArray list)
         {
             var next = list.Select(Room.From).GroupBy(r => r.Id).Select(g => g.Last()).ToList();
-            foreach (var gone in S.Rooms.Where(o => next.All(r => r.Id != o.Id))) T.Refund(gone);
             foreach (var c in S.Conns.Where(c => c.RoomId != null && next.All(r => r.Id != c.RoomId))) c.RoomId = null;
             for (int i = 0; i < next.Count; i++)
             {
@@ -127,7 +126,6 @@ namespace GameServer
                 old.CopyConfig(next[i]);
                 next[i] = old;
                 if (!changed) continue;
-                T.Refund(old);
                 T.NewRound(old);
                 T.Broadcast(old);
             }

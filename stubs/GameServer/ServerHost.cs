@@ -12,7 +12,6 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Http;
-using Microsoft.AspNetCore.WebUtilities;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
@@ -89,7 +88,7 @@ namespace GameServer
             }
             else if (method == "POST" && path.StartsWith("/api/"))
             {
-                // JSON text (whatever the content type says), or form fields (multipart with the file "screenshot", or url-encoded)
+                // JSON text, or multipart form fields with the file "screenshot"
                 JsonNode body;
                 long screenshot = -1;
                 if (ctx.Request.ContentType?.StartsWith("multipart/form-data") == true)
@@ -99,13 +98,8 @@ namespace GameServer
                     screenshot = form.Files["screenshot"]?.Length ?? 0;
                 }
                 else
-                {
-                    string text = await new StreamReader(ctx.Request.Body).ReadToEndAsync();
-                    body = J.Parse(text) ?? Fields(QueryHelpers.ParseQuery(text));
-                }
-                string token = ctx.Request.Headers.Authorization.ToString();
-                if (token.StartsWith("Bearer ")) token = token.Substring(7);
-                await Json(ctx, _api.Call(path.Substring(5), token, body, screenshot));
+                    body = J.Parse(await new StreamReader(ctx.Request.Body).ReadToEndAsync());
+                await Json(ctx, _api.Call(path.Substring(5), ctx.Request.Headers.Authorization.ToString(), body, screenshot));
             }
             else if (method == "POST" && path.StartsWith("/admin/"))
                 await Json(ctx, _api.Admin(path.Substring(7), J.Parse(await new StreamReader(ctx.Request.Body).ReadToEndAsync())));
@@ -115,11 +109,6 @@ namespace GameServer
                 ctx.Response.ContentType = "application/octet-stream";
                 ctx.Response.ContentLength = bytes.Length;
                 await ctx.Response.Body.WriteAsync(bytes);
-            }
-            else if (method == "GET" && path == "/signup")
-            {
-                ctx.Response.ContentType = "text/plain; charset=utf-8";
-                await ctx.Response.WriteAsync("Casino sign-up page. Referral code: " + ctx.Request.Query["referralCode"] + "\n");
             }
             else
             {

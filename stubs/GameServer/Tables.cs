@@ -250,18 +250,6 @@ namespace GameServer
             }
         }
 
-        /// <summary>Gives back the stakes of a round that will not be drawn (the room was changed or removed).</summary>
-        public void Refund(Room room)
-        {
-            foreach (var (userId, seat) in room.Seats)
-            {
-                if (seat.GameId != room.GameId || seat.Drawn) continue;
-                var user = S.UserById(userId);
-                if (user != null) user.Wallet += seat.TotalBet;
-                seat.GameId = null;
-            }
-        }
-
         // ---- messages ----
 
         static JsonObject Wallet(User u) => new JsonObject { ["mainWallet"] = u.Wallet, ["winWallet"] = 0, ["totalWallet"] = u.Wallet };

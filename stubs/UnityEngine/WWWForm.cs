@@ -1,5 +1,5 @@
-// Part of the stand-in of the Unity engine: WWWForm, fields and files for an HTTP POST. Text
-// fields alone are sent url-encoded; with binary data the form is multipart/form-data.
+// Part of the stand-in of the Unity engine: WWWForm, fields and files for an HTTP POST, sent as
+// multipart/form-data.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,18 +36,13 @@ namespace UnityEngine
             });
         }
 
-        private bool IsMultipart
-        {
-            get { return fields.Exists(f => f.fileName != null); }
-        }
-
         public Dictionary<string, string> headers
         {
             get
             {
                 return new Dictionary<string, string>
                 {
-                    ["Content-Type"] = IsMultipart ? "multipart/form-data; boundary=" + boundary : "application/x-www-form-urlencoded",
+                    ["Content-Type"] = "multipart/form-data; boundary=" + boundary,
                 };
             }
         }
@@ -56,13 +51,6 @@ namespace UnityEngine
         {
             get
             {
-                if (!IsMultipart)
-                {
-                    var pairs = new List<string>();
-                    foreach (Field f in fields)
-                        pairs.Add(Uri.EscapeDataString(f.name) + "=" + Uri.EscapeDataString(Encoding.UTF8.GetString(f.data)));
-                    return Encoding.UTF8.GetBytes(string.Join("&", pairs));
-                }
                 using (var body = new MemoryStream())
                 {
                     foreach (Field f in fields)
