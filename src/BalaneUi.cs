@@ -29,7 +29,7 @@ namespace CasinoGames
         {
             availableBalance = PlayerDataManager.GetPlayerData().totalWallet;
             totalBet = 0;
-            winAmtText.text = betPrefix + "0";
+            winAmtText.text = winPrefix + "0";
             if (isApplyWinColor)
                 winAmtText.color = normalColor;
             UpdateAllText();

@@ -301,7 +301,7 @@ namespace CasinoGames
                 }
             }
 
-            _roomData = m_roomData;
+            _roomData = m_roomData ?? new List<RoomData>();
             if (MainMenuController.instance != null)
             {
                 MainMenuController.instance.OnRoomDetailsDownloaded(_roomData);

@@ -243,10 +243,10 @@ namespace CasinoGames
         public void ShowHistoryPrefabsOnUI(List<HistoryData> historyList)
         {
             CommonUtility.DeleteAllChild(container);
-            // Reverse works in place on the caller's list. Each new prefab is moved to first
-            // sibling, so input a..h keeps h,g,f,e,d,c, ordered c..h under the container: the same
-            // order as the input, at most 6.
-            historyList.Reverse();
+            // Reverses a copy, so the caller's list keeps its order. Each new prefab is moved to
+            // first sibling, so input a..h keeps h,g,f,e,d,c, ordered c..h under the container: the
+            // same order as the input, at most 6.
+            historyList = Enumerable.Reverse(historyList).ToList();
 
             if (historyList != null)
             {
@@ -304,7 +304,7 @@ namespace CasinoGames
             {
                 // Manual rounds get bonus "1", which shows no multiplier, except in
                 // FunTargetTimer, which shows "1x".
-                manualModeHistoryList.Add(new HistoryData(m_history.resultNumber, "1"));
+                manualModeHistoryList.Add(new HistoryData(InGameManager.instance.GetResultData().number, "1"));
                 // Keeps only the newest entries, one per history slot: with 10 slots and 11
                 // entries the oldest one is removed.
                 var items = manualModeHistoryList.Count - historyTexts.Length;
@@ -697,7 +697,7 @@ namespace CasinoGames
 
         public EvenOddNumbers(HistoryData historyData, Scenes currentScene)
         {
-            number = CommonUtility.ConvertWheelNumberIntoLocalValue(historyData.number, currentScene);
+            number = historyData.number;
 
             // int.Parse throws if the converted number is not a plain integer.
             int num = int.Parse(number);

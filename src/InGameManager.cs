@@ -119,6 +119,7 @@ namespace CasinoGames {
             if (m_processTimeData.isResultCountDown) { return; }
             // Open strictly above the lock time. With betLockTime 5, remaining 6 is open and
             // remaining 5 is closed.
+            bool wasTimeAvailableToBet = _flags.IsTimeAvailableToBet;
             _flags.IsTimeAvailableToBet = m_processTimeData.remainingTime > betLockTime;
 
             // Fires only on the tick whose remaining time is exactly 2, so a skipped tick skips
@@ -127,11 +128,11 @@ namespace CasinoGames {
                 BetHandller.instance.SubmitBetInBackground();
             }
 
-            // Inside the lock window. BetTimeOver text is shown only once per window, because the
-            // flag is cleared right after.
+            // Inside the lock window. BetTimeOver text is shown only once per window, on the first
+            // tick after betting was open.
             if (m_processTimeData.remainingTime <= betLockTime) {
 
-                if (GetFlags().IsTimeAvailableToBet) {
+                if (wasTimeAvailableToBet) {
                     GetFlags().IsTimeAvailableToBet = false;
                     if (GameManager.instance.GetCurrentScene() == Scenes.FunTarget) {
                         BetHandller.instance.UpdateTableText(TableTextType.BetTimeOver);
@@ -456,8 +457,7 @@ namespace CasinoGames {
         }
 
         /// <summary>
-        /// The win amount is captured before it is zeroed and then passed on. The lower-case
-        /// "playerobj" key is read here, and LitJson key lookup is case-sensitive.
+        /// The win amount is captured before it is zeroed and then passed on.
         /// </summary>
         public void OnTakeBetResponseFound(string socketResponse) {
             JsonData apiResponse = JsonUtility.ParseIntoJsonObject(socketResponse);
@@ -467,7 +467,7 @@ namespace CasinoGames {
                 GetFlags().IsBetSubmited = false;
                 GetFlags().IsRewardAvailableToClaim = false;
 
-                double availableBalance = double.Parse(JsonUtility.ExtractData(apiResponse)["playerobj"]["wallet"]["totalWallet"].ToString());
+                double availableBalance = double.Parse(JsonUtility.ExtractData(apiResponse)["playerObj"]["wallet"]["totalWallet"].ToString());
 
 
                 BetHandller.instance.OnTakeBetSuccess(availableBalance, winAmount);

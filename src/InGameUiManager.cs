@@ -249,13 +249,16 @@ namespace CasinoGames {
             StopWinningAnimationRoutine();
         }
 
+        IEnumerator warningPopUPRoutine;
         /// <summary>
-        /// Each call starts its own 2-second coroutine that later calls do not stop, so an earlier
-        /// one can hide a popup a later call showed.
+        /// Each call stops the previous 2-second coroutine, so an earlier one cannot hide a popup a
+        /// later call showed.
         /// </summary>
         public void ShowWarningPopUP(TableTextType textType) {
             if (_warningPopUP.popUP != null) {
-                StartCoroutine(WaitAndShowWarningPopUP("", textType));
+                if (warningPopUPRoutine != null) { StopCoroutine(warningPopUPRoutine); }
+                warningPopUPRoutine = WaitAndShowWarningPopUP("", textType);
+                StartCoroutine(warningPopUPRoutine);
             }
         }
 

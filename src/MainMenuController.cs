@@ -109,12 +109,12 @@ namespace CasinoGames
 
         public void OnSubmitWithdraw()
         {
-            if (string.IsNullOrEmpty(_amtField.text))
+            if (string.IsNullOrEmpty(_amtField.text) || !decimal.TryParse(_amtField.text, out decimal amount))
             {
                 ShowMessage("Please enter amount");
                 return;
             }
-            if ( int.Parse(_amtField.text) >  PlayerDataManager.GetPlayerData().totalWallet)
+            if ( (double)amount >  PlayerDataManager.GetPlayerData().totalWallet)
             {
                 ShowMessage("Entered amount is greater than available balance");
                 return;

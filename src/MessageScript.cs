@@ -60,12 +60,13 @@ namespace CasinoGames
         public void OnClickOnOk()
         {
             // The popup is hidden before the callback runs, and each callback is cleared
-            // afterwards, so it runs at most once per show.
+            // before it runs, so it runs at most once per show and a popup it shows keeps its own.
             DestroyScreen();
             if (okButtonCallBackMethod != null)
             {
-                okButtonCallBackMethod();
+                Action callBack = okButtonCallBackMethod;
                 okButtonCallBackMethod = null;
+                callBack();
             }
 
         }
@@ -75,8 +76,9 @@ namespace CasinoGames
             DestroyScreen();
             if (yesButtonCallBackMethod != null)
             {
-                yesButtonCallBackMethod();
+                Action callBack = yesButtonCallBackMethod;
                 yesButtonCallBackMethod = null;
+                callBack();
             }
         }
 
@@ -85,8 +87,9 @@ namespace CasinoGames
             DestroyScreen();
             if (noButtonCallBackMethod != null)
             {
-                noButtonCallBackMethod();
+                Action callBack = noButtonCallBackMethod;
                 noButtonCallBackMethod = null;
+                callBack();
             }
 
         }

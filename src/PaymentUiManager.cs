@@ -174,7 +174,9 @@ namespace CasinoGames
             requestParameters.AddField("amount", addingAmount.ToString());
             requestParameters.AddField("via", ((int)Application.platform).ToString());
             requestParameters.AddField("transactionId", referralInputField.text);
-            byte[] screenShotByteData = UIUtility.DuplicateTexture(UplodedScreenShot.texture).EncodeToPNG();
+            Texture2D screenShotTexture = UIUtility.DuplicateTexture(UplodedScreenShot.texture);
+            byte[] screenShotByteData = screenShotTexture.EncodeToPNG();
+            Destroy(screenShotTexture);
             requestParameters.AddBinaryData("screenshot", screenShotByteData);
             WebServices.instance.SendWebRequest(RequestParameters.PostRequest(WebRequestKey.AddCash, requestParameters, ResponseOfSubmitData).SetMethodType(WebRequestMethod.PostWithFormData));
         }

@@ -172,7 +172,7 @@ namespace GameServer
             c.Send("TAKE_BET_RESPONSE", new JsonObject
             {
                 ["success"] = 1, ["message"] = "Win amount taken",
-                ["data"] = new JsonObject { ["playerobj"] = new JsonObject { ["wallet"] = Wallet(user) } },
+                ["data"] = new JsonObject { ["playerObj"] = new JsonObject { ["wallet"] = Wallet(user) } },
             });
         }
 

@@ -278,7 +278,7 @@ namespace CasinoGames.Tests
         }
 
         [Fact]
-        public void M10_Withdraw_RefusesEmptyAndTooLargeAmounts_ThenRefreshesTheBalance()
+        public void M10_Withdraw_RefusesEmptyTooLargeAndNonNumericAmounts_ThenRefreshesTheBalance()
         {
             using var run = new GameRun();
             run.Login();
@@ -290,6 +290,10 @@ namespace CasinoGames.Tests
             run.Type("MainMenu/Root/Withdraw/Amount", "20000");
             run.Click("MainMenu/Root/Withdraw/WithdrawButton");
             Assert.Equal("Entered amount is greater than available balance", run.Text(MenuMessage + "Text"));
+            run.Click(MenuMessage + "Single/OkButton");
+            run.Type("MainMenu/Root/Withdraw/Amount", "abc");
+            run.Click("MainMenu/Root/Withdraw/WithdrawButton");
+            Assert.Equal("Please enter amount", run.Text(MenuMessage + "Text"));
             run.Click(MenuMessage + "Single/OkButton");
 
             run.Type("MainMenu/Root/Withdraw/Amount", "2500");
