@@ -142,9 +142,9 @@ namespace CasinoGames
             }
             else if (Input.GetMouseButtonDown(1))
             {
-                if (CastRay(out GameObject hitObject2) && hitObject2.tag == "Number")
+                if (CastRay(out GameObject hitObject) && hitObject.tag == "Number")
                 {
-                    string number = hitObject2.name;
+                    string number = hitObject.name;
                     _onLongPressOrRightClickOnNumber?.Invoke(number);
                 }
             }

@@ -611,7 +611,7 @@ namespace CasinoGames
             if (PlayerDataManager.GetPlayerData().isAccountBlock)
             {
                 // A blocked account gets a message whose callback closes the application.
-                InGameUiManager.instance.ShowMessage("Your account is blocked by admin, please contact with admin to unlock your account", () =>
+                InGameUiManager.instance.ShowMessage(GameManager.ACCOUNT_BLOCK_TEXT, () =>
                 {
                     GameManager.instance.CloseApplicationInLoop();
                 });
@@ -619,7 +619,7 @@ namespace CasinoGames
             }
             else if (PlayerDataManager.GetPlayerData().isBetLock)
             {
-                InGameUiManager.instance.ShowMessage("You cannot submit bet please contact with admin");
+                InGameUiManager.instance.ShowMessage(GameManager.BETTING_BLOCK_TEXT);
                 return false;
             }
 
@@ -1023,9 +1023,8 @@ namespace CasinoGames
             GetBalanceUI().ShowWinAmount(0);
             GetBalanceUI().ToggleWinAmtAnim(true, m_winAmt, m_availableBalance);
             _buttonsUI.HideAll();
-            // The button refresh is delayed 1.2 s until after the win animation starts. Invoke
-            // finds the method by name, so renaming UpdateButtons breaks this call.
-            Invoke("UpdateButtons", 1.2f);
+            // The button refresh is delayed 1.2 s until after the win animation starts.
+            Invoke(nameof(UpdateButtons), 1.2f);
         }
 
         /// <summary>

@@ -83,11 +83,11 @@ namespace CasinoGames
             int[] latest = ParseVersion(latestVersion);
             for (int i = 0; i < Math.Max(current.Length, latest.Length); i++)
             {
-                int a = i < current.Length ? current[i] : 0;
-                int b = i < latest.Length ? latest[i] : 0;
-                if (a != b)
+                int currentPart = i < current.Length ? current[i] : 0;
+                int latestPart = i < latest.Length ? latest[i] : 0;
+                if (currentPart != latestPart)
                 {
-                    return a > b;
+                    return currentPart > latestPart;
                 }
             }
             return true;

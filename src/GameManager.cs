@@ -55,9 +55,8 @@ namespace CasinoGames
         private void Awake()
         {
             instance = this;
-            // -1 is SleepTimeout.NeverSleep, which keeps the screen from dimming while a game
-            // runs.
-            Screen.sleepTimeout = -1;
+            // Keeps the screen from dimming while a game runs.
+            Screen.sleepTimeout = SleepTimeout.NeverSleep;
             refferLink = WebConstants.GetApiUrl(WebRequestKey.ReferralLink);
             upiData = "";
         }
@@ -87,7 +86,7 @@ namespace CasinoGames
             if (eventType.Contains("user") || eventType.Contains("distributor"))
             {
                 // The controllers are notified whether or not the balance fetch succeeded.
-                PlayerDataManager.FetchUserBalance((bala, isSuccess) =>
+                PlayerDataManager.FetchUserBalance((balance, isSuccess) =>
                 {
                     if (MainMenuController.instance != null)
                     {
@@ -174,8 +173,8 @@ namespace CasinoGames
                         if (!CommonUtility.IsAppUpToDate(latestVersion) && MainMenuController.instance!=null)
                         {
 
-                            var updateAppperameters = new UpdateAppParameters(latestVersion, apkLink);
-                            MainMenuController.instance.ToggleScreen(MainMenuScreens.AppDownload, true, false, updateAppperameters);
+                            var updateAppParameters = new UpdateAppParameters(latestVersion, apkLink);
+                            MainMenuController.instance.ToggleScreen(MainMenuScreens.AppDownload, true, false, updateAppParameters);
 
                         }
                         else if (tempJsonData["data"]["maintainance"].ToString() == "1")
@@ -366,7 +365,7 @@ namespace CasinoGames
                 }
 
                 AdjustCameraAccordingToScene(sceneName);
-                _lastSpawnScene = Instantiate(sceneData.scenePrefab, Vector3.zero, Quaternion.identity) as GameObject;
+                _lastSpawnScene = Instantiate(sceneData.scenePrefab, Vector3.zero, Quaternion.identity);
                 _currentScene = sceneName;
             }
 

@@ -64,13 +64,11 @@ namespace CasinoGames
                         // scenes hide 1 and "1x" (any case) and use an uppercase X.
                         if (GameManager.instance.GetCurrentScene() == Scenes.FunTargetTimer)
                         {
-                            var bonus = (m_parameters.res.bonus + "x");
-                            bonusText.text = bonus;
+                            bonusText.text = m_parameters.res.bonus + "x";
                         }
                         else if (m_parameters.res.bonus.ToLower() != "1" && m_parameters.res.bonus.ToLower() != "1x")
                         {
-                            var bonus = (m_parameters.res.bonus + "X");
-                            bonusText.text = bonus;
+                            bonusText.text = m_parameters.res.bonus + "X";
                         }
                         else
                         {
@@ -252,12 +250,12 @@ namespace CasinoGames
             {
                 for (int i = 0; i < MAX_HISTORY_IN_GOLDEN_JACKPOT && i < historyList.Count; i++)
                 {
-                    GameObject instance = Instantiate(historyPrefab, container);
+                    GameObject historyObject = Instantiate(historyPrefab, container);
 
                     HistoryData data = historyList[i];
 
-                    FillHistoryData(instance.transform, data);
-                    instance.transform.SetAsFirstSibling();
+                    FillHistoryData(historyObject.transform, data);
+                    historyObject.transform.SetAsFirstSibling();
                 }
             }
 
@@ -267,7 +265,7 @@ namespace CasinoGames
                 {
                     // After the reverse, index 0 is the input's last entry, the same entry
                     // ShowHistoryOnUI treats as the latest.
-                    FunTargetTimerWheelController.instance.ShowLastWin((historyList[0].number));
+                    FunTargetTimerWheelController.instance.ShowLastWin(historyList[0].number);
                     if (!FunTargetTimerWheelController.instance.IsWheelAnimationRunning())
                     {
                         FunTargetTimerWheelController.instance.RotateWheelAt(historyList[0].serverGivenNumber, historyList[0].bonus);
@@ -280,14 +278,14 @@ namespace CasinoGames
         {
             // Child names must match the prefab exactly; a missing child makes Find return null
             // and the call throw.
-            EvenOddNumbers container = new EvenOddNumbers(history, _currentScene);
+            EvenOddNumbers evenOddNumbers = new EvenOddNumbers(history, _currentScene);
 
-            t.Find("NumberText").GetComponent<Text>().text = container.number;
-            t.Find("OddEventText").GetComponent<Text>().text = container.evenOdd;
-            t.Find("Result").GetComponent<Text>().text = container.placement1;
-            t.Find("Result (1)").GetComponent<Text>().text = container.placement2;
-            t.Find("Col").GetComponent<Text>().text = container.colNumber;
-            t.Find("ColorImg").GetComponent<Image>().color = container.colorCode;
+            t.Find("NumberText").GetComponent<Text>().text = evenOddNumbers.number;
+            t.Find("OddEventText").GetComponent<Text>().text = evenOddNumbers.evenOdd;
+            t.Find("Result").GetComponent<Text>().text = evenOddNumbers.placement1;
+            t.Find("Result (1)").GetComponent<Text>().text = evenOddNumbers.placement2;
+            t.Find("Col").GetComponent<Text>().text = evenOddNumbers.colNumber;
+            t.Find("ColorImg").GetComponent<Image>().color = evenOddNumbers.colorCode;
         }
 
 
@@ -329,35 +327,35 @@ namespace CasinoGames
         {
             // One entry per distinct number. The red, black, even and odd shares below count
             // distinct numbers, not spins: 5,5,12 gives 50% even and 50% odd.
-            List<NumberStatsData> _numberStatsData = new List<NumberStatsData>();
+            List<NumberStatsData> numberStatsData = new List<NumberStatsData>();
             Scenes scene = GameManager.instance.GetCurrentScene();
             for (int i = 0; i < historyList.Count; i++)
             {
                 bool isAlreadyExist = false;
 
-                for (int j = 0; j < _numberStatsData.Count; j++)
+                for (int j = 0; j < numberStatsData.Count; j++)
                 {
-                    if (_numberStatsData[j].num == historyList[i].number)
+                    if (numberStatsData[j].num == historyList[i].number)
                     {
                         isAlreadyExist = true;
-                        _numberStatsData[j].occurence++;
+                        numberStatsData[j].occurence++;
                         break;
                     }
                 }
 
                 if (!isAlreadyExist)
                 {
-                    NumberStatsData temp = new NumberStatsData();
-                    temp.num = historyList[i].number;
+                    NumberStatsData numberStats = new NumberStatsData();
+                    numberStats.num = historyList[i].number;
                     // isEven is also set for 0, but zeros are excluded wherever isEven is used.
-                    temp.isZero = temp.num == 37 || temp.num == 0;
-                    temp.isEven = temp.num % 2 == 0;
-                    temp.occurence = 1;
+                    numberStats.isZero = numberStats.num == 37 || numberStats.num == 0;
+                    numberStats.isEven = numberStats.num % 2 == 0;
+                    numberStats.occurence = 1;
 
-                    var textProperties = CommonUtility.GetTextProperties(temp.num + "");
-                    temp.isRed = textProperties.colorType == TextProperties.ColorType.Red;
+                    var textProperties = CommonUtility.GetTextProperties(numberStats.num + "");
+                    numberStats.isRed = textProperties.colorType == TextProperties.ColorType.Red;
 
-                    _numberStatsData.Add(temp);
+                    numberStatsData.Add(numberStats);
                 }
             }
 
@@ -365,19 +363,19 @@ namespace CasinoGames
             // OrderBy is stable, so numbers with equal counts keep first-seen order. The front
             // holds the cold numbers and the back the hot ones. With fewer than 10 distinct
             // numbers the same number can appear in both lists.
-            _numberStatsData = _numberStatsData.OrderBy(x => x.occurence).ToList();
+            numberStatsData = numberStatsData.OrderBy(x => x.occurence).ToList();
 
             //cold number
             for (int i = 0; i < 5; i++)
             {
-                if (i < _numberStatsData.Count)
+                if (i < numberStatsData.Count)
                 {
-                    _numberStatsUI.coldNumbers[i].txt.text = CommonUtility.ConvertWheelNumberIntoLocalValue(_numberStatsData[i].num + "", scene);
-                    if (_numberStatsData[i].isZero)
+                    _numberStatsUI.coldNumbers[i].txt.text = CommonUtility.ConvertWheelNumberIntoLocalValue(numberStatsData[i].num + "", scene);
+                    if (numberStatsData[i].isZero)
                     {
                         _numberStatsUI.coldNumbers[i].img.color = _numberStatsUI.zeroNumberColor;
                     }
-                    else if (_numberStatsData[i].isRed)
+                    else if (numberStatsData[i].isRed)
                     {
                         _numberStatsUI.coldNumbers[i].img.color = _numberStatsUI.redNumberColor;
                     }
@@ -395,16 +393,16 @@ namespace CasinoGames
 
             int indexFilled = 0;
             //Hot Number Stats
-            for (int i = _numberStatsData.Count - 1; i >= 0 && indexFilled < 5; indexFilled++, i--)
+            for (int i = numberStatsData.Count - 1; i >= 0 && indexFilled < 5; indexFilled++, i--)
             {
-                if (i < _numberStatsData.Count)
+                if (i < numberStatsData.Count)
                 {
-                    _numberStatsUI.hotNumbers[indexFilled].txt.text = CommonUtility.ConvertWheelNumberIntoLocalValue(_numberStatsData[i].num + "", scene);
-                    if (_numberStatsData[i].isZero)
+                    _numberStatsUI.hotNumbers[indexFilled].txt.text = CommonUtility.ConvertWheelNumberIntoLocalValue(numberStatsData[i].num + "", scene);
+                    if (numberStatsData[i].isZero)
                     {
                         _numberStatsUI.hotNumbers[indexFilled].img.color = _numberStatsUI.zeroNumberColor;
                     }
-                    else if (_numberStatsData[i].isRed)
+                    else if (numberStatsData[i].isRed)
                     {
                         _numberStatsUI.hotNumbers[indexFilled].img.color = _numberStatsUI.redNumberColor;
                     }
@@ -423,14 +421,14 @@ namespace CasinoGames
 
             // 0 and 37 are left out of all four counts, so red plus black can total less than
             // 100%. With an empty history each share is 0/0, which is NaN in float arithmetic.
-            var numOfBlacks = _numberStatsData.Where(x => x.isRed == false && x.isZero == false).ToList().Count;
-            var numOfReds = _numberStatsData.Where(x => x.isRed == true && x.isZero == false).ToList().Count;
-            var numOfEvens = _numberStatsData.Where(x => x.isEven == true && x.isZero == false).ToList().Count;
-            var numOfOdds = _numberStatsData.Where(x => x.isEven == false && x.isZero == false).ToList().Count;
-            _numberStatsUI.redPercent.text = UIUtility.MakeString( ((float)numOfReds / _numberStatsData.Count) * 100.0f) + "%";
-            _numberStatsUI.blackPercent.text = UIUtility.MakeString( ((float)numOfBlacks / _numberStatsData.Count) * 100.0f) + "%";
-            _numberStatsUI.evenPercent.text = UIUtility.MakeString( ((float)numOfEvens / _numberStatsData.Count) * 100.0f )+ "%";
-            _numberStatsUI.oddPercent.text = UIUtility.MakeString( ((float)numOfOdds / _numberStatsData.Count) * 100.0f) + "%";
+            var numOfBlacks = numberStatsData.Where(x => x.isRed == false && x.isZero == false).ToList().Count;
+            var numOfReds = numberStatsData.Where(x => x.isRed == true && x.isZero == false).ToList().Count;
+            var numOfEvens = numberStatsData.Where(x => x.isEven == true && x.isZero == false).ToList().Count;
+            var numOfOdds = numberStatsData.Where(x => x.isEven == false && x.isZero == false).ToList().Count;
+            _numberStatsUI.redPercent.text = UIUtility.MakeString( ((float)numOfReds / numberStatsData.Count) * 100.0f) + "%";
+            _numberStatsUI.blackPercent.text = UIUtility.MakeString( ((float)numOfBlacks / numberStatsData.Count) * 100.0f) + "%";
+            _numberStatsUI.evenPercent.text = UIUtility.MakeString( ((float)numOfEvens / numberStatsData.Count) * 100.0f )+ "%";
+            _numberStatsUI.oddPercent.text = UIUtility.MakeString( ((float)numOfOdds / numberStatsData.Count) * 100.0f) + "%";
         }
 
         public void SetServerGivenHistoryList(List<TableHistoryData> m_tableHistoryData)
@@ -503,7 +501,7 @@ namespace CasinoGames
                 size += 1;
                 startIndex += 1;
             }
-            List<HistoryData> _hist = new List<HistoryData>();
+            List<HistoryData> historyList = new List<HistoryData>();
             // With isAvoidLastNumber and exactly 10 entries for 10 slots, size becomes 11, more
             // than the list holds, so nothing is skipped and all 10 are shown.
             if (serverGivenTableHistoryList.Count < size)
@@ -513,10 +511,10 @@ namespace CasinoGames
             }
             for (int i = startIndex; i < size; i++)
             {
-                _hist.Add(new HistoryData(serverGivenTableHistoryList[i]));
+                historyList.Add(new HistoryData(serverGivenTableHistoryList[i]));
             }
-            _hist.Reverse();
-            ShowHistoryOnUI(_hist);
+            historyList.Reverse();
+            ShowHistoryOnUI(historyList);
         }
 
         public void ShowHistoryOnUI(List<HistoryData> historyList)
@@ -573,7 +571,7 @@ namespace CasinoGames
             {
                 if (FunTargetTimerWheelController.instance != null)
                 {
-                    FunTargetTimerWheelController.instance.ShowLastWin((historyList[historyList.Count - 1].number));
+                    FunTargetTimerWheelController.instance.ShowLastWin(historyList[historyList.Count - 1].number);
                     if (!FunTargetTimerWheelController.instance.IsWheelAnimationRunning())
                     {
                         FunTargetTimerWheelController.instance.RotateWheelAt(historyList[historyList.Count - 1].serverGivenNumber,
@@ -610,18 +608,15 @@ namespace CasinoGames
 
         public HistoryData(TableHistoryData m_tableHistoryData)
         {
-            serverGivenNumber = (m_tableHistoryData.number).ToString();
-            string num = (m_tableHistoryData.number).ToString();
-            num = CommonUtility.ConvertWheelNumberIntoLocalValue(num, GameManager.instance.GetCurrentScene());
-            number = num;
-            bonus = (m_tableHistoryData.bonusX + "");
+            serverGivenNumber = m_tableHistoryData.number.ToString();
+            number = CommonUtility.ConvertWheelNumberIntoLocalValue(serverGivenNumber, GameManager.instance.GetCurrentScene());
+            bonus = m_tableHistoryData.bonusX + "";
         }
 
         public HistoryData(string m_num, string m_bonus)
         {
             serverGivenNumber = m_num;
-            m_num = CommonUtility.ConvertWheelNumberIntoLocalValue(m_num, GameManager.instance.GetCurrentScene());
-            number = m_num;
+            number = CommonUtility.ConvertWheelNumberIntoLocalValue(m_num, GameManager.instance.GetCurrentScene());
             bonus = m_bonus;
         }
 
@@ -702,8 +697,8 @@ namespace CasinoGames
             // int.Parse throws if the converted number is not a plain integer.
             int num = int.Parse(number);
 
-            var apply = CommonUtility.GetTextProperties(historyData.number);
-            colorCode = apply.color;
+            var textProperties = CommonUtility.GetTextProperties(historyData.number);
+            colorCode = textProperties.color;
             // Zero has no parity, half, dozen or column, so all four show "-".
             if (num == 0)
             {

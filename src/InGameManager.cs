@@ -175,9 +175,9 @@ namespace CasinoGames {
         /// </summary>
         public void OnTableMessageFound(string resp) {
             JsonData responseData = JsonUtility.ParseIntoJsonObject(resp);
-            var uId = responseData["roulleteRoomId"].ToString();
-            var uId2 = (GameManager.instance.GetCurrentRoomData().roulleteRoomId + "");
-            if (uId != uId2) {
+            var roomId = responseData["roulleteRoomId"].ToString();
+            var currentRoomId = GameManager.instance.GetCurrentRoomData().roulleteRoomId + "";
+            if (roomId != currentRoomId) {
                 return;
             }
 
@@ -224,7 +224,7 @@ namespace CasinoGames {
                         }
                         HistoryUiManager.instance.FetchHistory(false);
                         InGameUiManager.instance.StopWinningAnimationRoutine();
-                        _timerObject.UpdateCountDown(_currentTableMessage, false, 0);
+                        _timerObject.UpdateCountDown(_currentTableMessage, false, EXTRA_TIME);
                         if (GetFlags().IsRewardAvailableToClaim == false && GetFlags().IsTimeAvailableToBet == true) {
                             BetHandller.instance.ToggleBetting(true);
                         }
@@ -346,7 +346,7 @@ namespace CasinoGames {
                           GameManager.instance.CloseApplicationInLoop();
                       }, "Ok");
                   } else if (PlayerDataManager.GetPlayerData().isAccountBlock) {
-                      InGameUiManager.instance.ShowMessage("Your account is blocked by admin, please contact with admin to unlock your account", () => {
+                      InGameUiManager.instance.ShowMessage(GameManager.ACCOUNT_BLOCK_TEXT, () => {
                           GameManager.instance.CloseApplicationInLoop();
                       }, "Ok");
                   }
@@ -362,9 +362,9 @@ namespace CasinoGames {
         /// </summary>
         public void OnPlayerObjectFound(string serverResponse) {
             JsonData responseData = JsonMapper.ToObject(serverResponse);
-            var uId = responseData["roulleteRoomId"].ToString();
-            var uId2 = GameManager.instance.GetCurrentRoomData().roulleteRoomId.ToString();
-            if (uId != uId2) {
+            var roomId = responseData["roulleteRoomId"].ToString();
+            var currentRoomId = GameManager.instance.GetCurrentRoomData().roulleteRoomId.ToString();
+            if (roomId != currentRoomId) {
                 return;
             }
 
@@ -385,7 +385,7 @@ namespace CasinoGames {
 
 
             if (responseData["winAmount"] != null) {
-                _resultData.winningAmount = double.Parse((responseData["winAmount"].ToString())); //Previous Result
+                _resultData.winningAmount = double.Parse(responseData["winAmount"].ToString()); //Previous Result
                 // In take-bet mode any positive win becomes a reward waiting to be claimed.
                 if (IS_TAKE_BET_MODE)
                     GetFlags().IsRewardAvailableToClaim = _resultData.winningAmount > 0;
@@ -406,20 +406,20 @@ namespace CasinoGames {
             }
             // During the result phase, once more than 2 seconds have passed, the last bet is not
             // restored.
-            bool go4Bet = true;
+            bool canShowLastBet = true;
             if (_currentGameState == "result" && _currentTableMessage != null) {
                 if (_currentTableMessage.time != null)
                 {
                     if (_currentTableMessage.time.remainingTime < _currentTableMessage.time.totalTime - 2)
                     {
-                        go4Bet = false;
+                        canShowLastBet = false;
                     }
                 }
             }
             // && binds tighter than ||: either a take-bet win is pending, or the last bet belongs
-            // to the current game and go4Bet holds.
+            // to the current game and canShowLastBet holds.
             if (IS_TAKE_BET_MODE && _resultData.winningAmount > 0
-              || (go4Bet && GetResultData().lastGameId == _tableRoomDetails.gameId)) {
+              || (canShowLastBet && GetResultData().lastGameId == _tableRoomDetails.gameId)) {
                 GetFlags().IsBetSubmited = _previousBetData.totalBet > 0;
 
                 if (_previousBetData.previousBets != null && _previousBetData.previousBets.Count > 0) {

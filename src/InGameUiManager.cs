@@ -34,7 +34,7 @@ namespace CasinoGames {
         private GameObject messageStripObj;
         [SerializeField]
         private Text stripText;
-        Coroutine coroutine;
+        Coroutine stripMessageRoutine;
         private void Awake() {
             instance = this;
         }
@@ -88,10 +88,10 @@ namespace CasinoGames {
         /// The previous strip is stopped so its 1-second timer cannot hide the new message early.
         /// </summary>
         public void ShowStripMessage(string message) {
-            if (coroutine != null) {
-                StopCoroutine(coroutine);
+            if (stripMessageRoutine != null) {
+                StopCoroutine(stripMessageRoutine);
             }
-            coroutine = StartCoroutine(WaitAndShowStripMessage(message));
+            stripMessageRoutine = StartCoroutine(WaitAndShowStripMessage(message));
         }
 
         IEnumerator WaitAndShowStripMessage(string message) {
@@ -117,8 +117,8 @@ namespace CasinoGames {
         /// 0.5695 + 1 gives about 1.221. Narrower screens shrink x.
         /// </summary>
         void AdjustCanvasForOrthoCanvas() {
-            const float mHz = 1.7786459f; // Target aspect ratio (16:9)
-            float scaleFactor = (float)Screen.width / Screen.height - mHz;
+            const float targetAspectRatio = 1.7786459f; // 16:9
+            float scaleFactor = (float)Screen.width / Screen.height - targetAspectRatio;
             Vector3 scale = Vector3.one;
             scale.x += scaleFactor * 0.5695f;
             _rootObject.transform.localScale = scale;
@@ -131,10 +131,10 @@ namespace CasinoGames {
         void AdjustCanvasForPerspectiveCamera() {
             _canvas.worldCamera = Camera.main;
             Vector3 scale = _canvas.transform.localScale;
-            const float mHz = 1.7786459f; // Target aspect ratio (16:9)
-            float device_aspect = (float)Screen.width / Screen.height;
-            float fov = scale.x / mHz;
-            scale.x = fov * device_aspect;
+            const float targetAspectRatio = 1.7786459f; // 16:9
+            float deviceAspectRatio = (float)Screen.width / Screen.height;
+            float scalePerAspect = scale.x / targetAspectRatio;
+            scale.x = scalePerAspect * deviceAspectRatio;
             _rootObject.transform.localScale = scale;
         }
 
@@ -239,9 +239,9 @@ namespace CasinoGames {
             _winningPopUP.parentPopUp.transform.localScale = Vector3.zero;
             _winningPopUP.parentPopUp.transform.DOScale(1, 0.3f);
             yield return new WaitForSeconds(0.3f);
-            int waitingTime = 20;
-            for (int i = 0; i <= waitingTime; i++) {
-                winText.text = (winAmount * ((float)i / (float)waitingTime)).ToString("0.00");
+            int stepCount = 20;
+            for (int i = 0; i <= stepCount; i++) {
+                winText.text = (winAmount * ((float)i / stepCount)).ToString("0.00");
                 yield return new WaitForSeconds(0.05f);
             }
 

@@ -60,7 +60,6 @@ namespace CasinoGames
         public void OnClickOnLogin()
         {
             errorText.text = "";
-            errorText.text = "";
             if (string.IsNullOrEmpty(_userName.text))
             {
                 errorText.text = "Please enter username or mobile no";
@@ -132,7 +131,7 @@ namespace CasinoGames
             {
                 if (JsonUtility.IsSuccess(data))
                 {
-                    resetSignUp();
+                    ResetSignUp();
                     MainMenuController.instance.ShowMessage("Sign up successfull. Please login");
                     ShowLoginScreen(true);
                 }
@@ -151,7 +150,7 @@ namespace CasinoGames
         #endregion
 
         #region 
-        private void resetSignUp()
+        private void ResetSignUp()
         {
             usernameInputField_signup.text = "";
             passwordInputField_signup.text = "";

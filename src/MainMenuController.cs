@@ -119,7 +119,7 @@ namespace CasinoGames
                 ShowMessage("Entered amount is greater than available balance");
                 return;
             }
-            var androidAddAmtModal = new
+            var withdrawAmtModal = new
             {
                 amount = _amtField.text,
                 upi = "",
@@ -127,7 +127,7 @@ namespace CasinoGames
                 payment_method = "",
                 mobile = ""
             };
-            WebServices.instance.SendWebRequest(RequestParameters.PostRequest(WebRequestKey.Withdraw, JsonUtility.ParseIntoString(androidAddAmtModal), OnServerResponseFound));
+            WebServices.instance.SendWebRequest(RequestParameters.PostRequest(WebRequestKey.Withdraw, JsonUtility.ParseIntoString(withdrawAmtModal), OnServerResponseFound));
         }
 
         public void OnServerResponseFound(ResponseData serverResponse)
@@ -190,7 +190,7 @@ namespace CasinoGames
             while (!isSuccess)
             {
                 bool isResponseFound = false;
-                PlayerDataManager.FetchUserBalance((double updatedBalalance, bool m_isSuccess) =>
+                PlayerDataManager.FetchUserBalance((double updatedBalance, bool m_isSuccess) =>
                 {
                     isResponseFound = true;
                     isSuccess = m_isSuccess;
@@ -212,11 +212,11 @@ namespace CasinoGames
 
         public void UpdateRooms()
         {
-            List<int> _availableRoomsIds = PlayerDataManager.GetPlayerData().availableRoomIds;
-            bool isShowAllRooms = _availableRoomsIds.Contains(-1);
+            List<int> availableRoomIds = PlayerDataManager.GetPlayerData().availableRoomIds;
+            bool isShowAllRooms = availableRoomIds.Contains(-1);
             for (int i = 0; i < allRooms.Count; i++)
             {
-                allRooms[i].SetUserActiveStatus(isShowAllRooms || _availableRoomsIds.Contains((int)allRooms[i].gameType));
+                allRooms[i].SetUserActiveStatus(isShowAllRooms || availableRoomIds.Contains((int)allRooms[i].gameType));
             }
         }
 
@@ -224,7 +224,7 @@ namespace CasinoGames
         {
             _canvas.worldCamera = Camera.main;
             Vector3 rootObjectScale = _canvas.transform.localScale;
-            float overAllScreenRatio = (float)Screen.width / (float)Screen.height;
+            float overAllScreenRatio = (float)Screen.width / Screen.height;
             float baseScreenRatio = 1366f / 768f;
             float newRatio = rootObjectScale.x / baseScreenRatio;
             rootObjectScale.x = newRatio * overAllScreenRatio;
@@ -367,7 +367,7 @@ namespace CasinoGames
                     // for app download screen, activate download logic
                     if (screenName == MainMenuScreens.AppDownload)
                     {
-                        Debug.Log("main menu parameters = " + JsonUtility.ParseIntoString((UpdateAppParameters)parameters));
+                        Debug.Log("main menu parameters = " + JsonUtility.ParseIntoString(parameters));
                         screens[i].screenObject.GetComponent<AppUpdateManager>().DownloadApp(parameters);
                     }
                 }
@@ -411,7 +411,7 @@ namespace CasinoGames
             UpdateRooms();
             if (PlayerDataManager.GetPlayerData().isAccountBlock)
             {
-                ShowMessage("Your account is blocked by admin, please contact with admin to unlock your account", () =>
+                ShowMessage(GameManager.ACCOUNT_BLOCK_TEXT, () =>
                 {
                     GameManager.instance.CloseApplicationInLoop();
                 }, "Ok");

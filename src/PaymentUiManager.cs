@@ -20,7 +20,7 @@ namespace CasinoGames
         [SerializeField] private Text upiText;
         [SerializeField] private GameObject RemoveIndication;
         bool isPaymentScreenOn = false;
-        private Sprite UplodedScreenShot;
+        private Sprite uploadedScreenShot;
         #endregion
 
         #region  predefine functions ...
@@ -130,18 +130,18 @@ namespace CasinoGames
         {
             if (imageSprite != null)
             {
-                UplodedScreenShot = imageSprite;
+                uploadedScreenShot = imageSprite;
                 CheckForIndication();
             }
             else
             {
-                UplodedScreenShot = null;
+                uploadedScreenShot = null;
             }
         }
 
         private void CheckForIndication()
         {
-            if (UplodedScreenShot != null)
+            if (uploadedScreenShot != null)
             {
                 RemoveIndication.SetActive(true);
             }
@@ -153,7 +153,7 @@ namespace CasinoGames
 
         public void RemoveUploadedImage()
         {
-            UplodedScreenShot = null;
+            uploadedScreenShot = null;
             CheckForIndication();
         }
 
@@ -165,7 +165,7 @@ namespace CasinoGames
                 MainMenuController.instance.ShowMessage("Please enter Ref No.");
                 return;
             }
-            else if (UplodedScreenShot == null)
+            else if (uploadedScreenShot == null)
             {
                 MainMenuController.instance.ShowMessage("Screenshot should not be empty.");
                 return;
@@ -174,7 +174,7 @@ namespace CasinoGames
             requestParameters.AddField("amount", addingAmount.ToString());
             requestParameters.AddField("via", ((int)Application.platform).ToString());
             requestParameters.AddField("transactionId", referralInputField.text);
-            Texture2D screenShotTexture = UIUtility.DuplicateTexture(UplodedScreenShot.texture);
+            Texture2D screenShotTexture = UIUtility.DuplicateTexture(uploadedScreenShot.texture);
             byte[] screenShotByteData = screenShotTexture.EncodeToPNG();
             Destroy(screenShotTexture);
             requestParameters.AddBinaryData("screenshot", screenShotByteData);

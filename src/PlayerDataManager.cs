@@ -138,7 +138,7 @@ namespace CasinoGames
                         string[] tempArray = value.Split(',');
                         for (int i = 0; i < tempArray.Length; i++)
                         {
-                            availableRoomIds.Add(Int32.Parse(tempArray[i]));
+                            availableRoomIds.Add(int.Parse(tempArray[i]));
                         }
                     }
 
