@@ -26,7 +26,7 @@ namespace Example
             bool roulette = IsRoulette(scene);
             GameObject sceneRoot = Obj(scene.ToString(), prefabs);
             Canvas canvas = sceneRoot.AddComponent<Canvas>();
-            InGameManager gameManager = sceneRoot.AddComponent<InGameManager>();
+            InGameManager inGameManager = sceneRoot.AddComponent<InGameManager>();
             InGameUiManager ui = sceneRoot.AddComponent<InGameUiManager>();
             BetHandller bets = sceneRoot.AddComponent<BetHandller>();
             Transform root = Obj("Root", sceneRoot.transform).transform;
@@ -168,10 +168,10 @@ namespace Example
                 new Screens { screenName = InGameScreens.Message, screenObject = message }
             };
 
-            Set(gameManager, "_countDownUiManagerScript", countDown);
-            Set(gameManager, "betLockTime", 5);
-            Set(gameManager, "_flags", new Flags { IsJustEnterOrResume = true });
-            Set(gameManager, "_handIdText", handId);
+            Set(inGameManager, "_countDownUiManagerScript", countDown);
+            Set(inGameManager, "betLockTime", 5);
+            Set(inGameManager, "_flags", new Flags { IsJustEnterOrResume = true });
+            Set(inGameManager, "_handIdText", handId);
 
             Set(ui, "_canvas", canvas);
             Set(ui, "_rootObject", root.gameObject);
@@ -306,8 +306,7 @@ namespace Example
             CountDownUiManager countDown = countDownObject.AddComponent<CountDownUiManager>();
             Set(countDown, "_countDownText", Label("Text", countDownObject.transform));
             Set(countDown, "_blinkEffect", Obj("Blink", countDownObject.transform, false));
-            Image bar = Img("Bar", countDownObject.transform);
-            Set(countDown, "_imageBar", bar);
+            Set(countDown, "_imageBar", Img("Bar", countDownObject.transform));
             Set(countDown, "_countDownPrefix", "");
             Set(countDown, "blinkStartCountDown", 10);
             Set(countDown, "blinkStopCountDown", 5);
@@ -350,8 +349,7 @@ namespace Example
             if (scene == Scenes.GoldenJackpot)
             {
                 GameObject list = Obj("List", historyObject.transform);
-                ScrollRect scroll = list.AddComponent<ScrollRect>();
-                Set(history, "historyScrollRect", scroll);
+                Set(history, "historyScrollRect", list.AddComponent<ScrollRect>());
                 Set(history, "container", Obj("Content", list.transform).transform);
                 GameObject card = Obj("HistoryCard", prefabs);
                 ResultCard(card.transform);

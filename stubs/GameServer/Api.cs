@@ -9,26 +9,26 @@ namespace GameServer
 {
     sealed class Api
     {
-        readonly State S;
-        readonly Tables T;
+        readonly State _state;
+        readonly Tables _tables;
 
-        public Api(State state, Tables tables) { S = state; T = tables; }
+        public Api(State state, Tables tables) { _state = state; _tables = tables; }
 
         /// <summary>One API call; <paramref name="screenshot"/> is the size of the uploaded file (-1 when the body was JSON).</summary>
         public string Call(string key, string token, JsonNode body, long screenshot)
         {
-            lock (S.Lock)
+            lock (_state.Lock)
             {
                 switch (key)
                 {
                     case "Login": return Login(body);
                     case "SignUp": return SignUp(body);
                     case "GetRoomDetails":
-                        return S.Rooms.Count == 0 ? J.Reply(0, "No record found")
-                            : J.Reply(1, "Room details", new JsonArray(S.Rooms.Select(r => (JsonNode)r.ToJson()).ToArray()));
-                    case "GetSettings": return J.Reply(1, "Settings", S.SettingsJson());
+                        return _state.Rooms.Count == 0 ? J.Reply(0, "No record found")
+                            : J.Reply(1, "Room details", new JsonArray(_state.Rooms.Select(r => r.ToJson()).ToArray()));
+                    case "GetSettings": return J.Reply(1, "Settings", _state.SettingsJson());
                 }
-                var user = S.UserByToken(token);
+                var user = _state.UserByToken(token);
                 bool known = key == "GetUserDetails" || key == "AddCash" || key == "Withdraw" || key == "LogOut";
                 if (!known) return J.Reply(0, "Unknown request: " + key);
                 if (user == null) return J.Reply(0, "Unauthorized");
@@ -46,7 +46,7 @@ namespace GameServer
                         user.Wallet -= amount;
                         return J.Reply(1, "Your withdraw request has been received");
                     default: // LogOut
-                        S.Tokens.Remove(token);
+                        _state.Tokens.Remove(token);
                         return J.Reply(1, "Logged out successfully");
                 }
             }
@@ -55,11 +55,11 @@ namespace GameServer
         string Login(JsonNode body)
         {
             string name = J.Str(body?["emailid"]) ?? "", mobile = J.Str(body?["mobile"]) ?? "", password = J.Str(body?["password"]);
-            var user = S.Users.FirstOrDefault(u => (string.Equals(u.UserName, name, StringComparison.OrdinalIgnoreCase)
+            var user = _state.Users.FirstOrDefault(u => (string.Equals(u.UserName, name, StringComparison.OrdinalIgnoreCase)
                 || u.Mobile == name || (mobile != "" && u.Mobile == mobile)) && u.Password == password);
             if (user == null) return J.Reply(0, "Invalid username or password");
             string token = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
-            S.Tokens[token] = user.UserId;
+            _state.Tokens[token] = user.UserId;
             return J.Reply(1, "Login successfully", user.ToJson(), token);
         }
 
@@ -68,9 +68,9 @@ namespace GameServer
             string mobile = J.Str(body?["mobile"]) ?? "", password = J.Str(body?["userPwd"]) ?? "";
             if (mobile == "" || password == "") return J.Reply(0, "Mobile number and password are required");
             if (password != (J.Str(body?["confirmPwd"]) ?? "")) return J.Reply(0, "Password and Confirm password does not match");
-            if (S.Users.Any(u => u.Mobile == mobile || u.UserName == mobile)) return J.Reply(0, "Mobile number already registered");
-            string id = S.NextUserId();
-            S.Users.Add(new User
+            if (_state.Users.Any(u => u.Mobile == mobile || u.UserName == mobile)) return J.Reply(0, "Mobile number already registered");
+            string id = _state.NextUserId();
+            _state.Users.Add(new User
             {
                 UserId = id, PlayerId = "P" + id, UserName = mobile, Password = password, Mobile = mobile, Email = "",
                 ReferralCode = "REF" + id, AssignGames = "-1", Status = 1, IsPasswordChanged = 2,
@@ -81,31 +81,31 @@ namespace GameServer
         /// <summary>Admin: change a user, replace the rooms, change the settings, or drop every socket.</summary>
         public string Admin(string what, JsonNode body)
         {
-            lock (S.Lock)
+            lock (_state.Lock)
             {
                 switch (what)
                 {
                     case "user":
-                        var user = S.UserByName(J.Str(body?["userName"]));
+                        var user = _state.UserByName(J.Str(body?["userName"]));
                         if (user == null) return J.Reply(0, "User not found");
                         if (body["totalWallet"] != null) user.Wallet = J.Num(body["totalWallet"]);
                         if (body["status"] != null) user.Status = (int)J.Num(body["status"]);
                         if (body["isBetBlock"] != null) user.IsBetBlock = (int)J.Num(body["isBetBlock"]);
                         if (body["assignGames"] != null) user.AssignGames = J.Str(body["assignGames"]);
-                        S.Push(c => c.UserId == user.UserId, "user");
+                        _state.Push(c => c.UserId == user.UserId, "user");
                         break;
                     case "rooms":
                         if (body is not JsonArray list) return J.Reply(0, "A list of rooms is expected");
                         ReplaceRooms(list);
-                        S.Push(c => true, "room");
+                        _state.Push(c => true, "room");
                         break;
                     case "settings":
                         if (body is not JsonObject changes) return J.Reply(0, "An object of settings is expected");
-                        foreach (var (key, value) in changes.ToList()) S.Settings[key] = LikeOld(S.Settings[key], value);
-                        S.Push(c => true, "settings");
+                        foreach (var (key, value) in changes.ToList()) _state.Settings[key] = LikeOld(_state.Settings[key], value);
+                        _state.Push(c => true, "settings");
                         break;
                     case "drop":
-                        foreach (var c in S.Conns) c.Ws.Abort();
+                        foreach (var c in _state.Conns) c.Ws.Abort();
                         break;
                     default: return J.Reply(0, "Unknown admin call: " + what);
                 }
@@ -117,20 +117,20 @@ namespace GameServer
         void ReplaceRooms(JsonArray list)
         {
             var next = list.Select(Room.From).GroupBy(r => r.Id).Select(g => g.Last()).ToList();
-            foreach (var c in S.Conns.Where(c => c.RoomId != null && next.All(r => r.Id != c.RoomId))) c.RoomId = null;
+            foreach (var c in _state.Conns.Where(c => c.RoomId != null && next.All(r => r.Id != c.RoomId))) c.RoomId = null;
             for (int i = 0; i < next.Count; i++)
             {
-                var old = S.RoomById(next[i].Id);
-                if (old == null) { T.StartRoom(next[i]); continue; }
+                var old = _state.RoomById(next[i].Id);
+                if (old == null) { _tables.StartRoom(next[i]); continue; }
                 bool changed = old.LoopKey != next[i].LoopKey;
                 old.CopyConfig(next[i]);
                 next[i] = old;
                 if (!changed) continue;
-                T.NewRound(old);
-                T.Broadcast(old);
+                _tables.NewRound(old);
+                _tables.Broadcast(old);
             }
-            S.Rooms.Clear();
-            S.Rooms.AddRange(next);
+            _state.Rooms.Clear();
+            _state.Rooms.AddRange(next);
         }
 
         /// <summary>A new settings value keeps the kind of the old one (number or text), as the client reads them typed.</summary>

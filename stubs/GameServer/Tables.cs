@@ -40,16 +40,16 @@ namespace GameServer
     sealed class Tables
     {
         const string BetBlockText = "You cannot submit bet please contact with admin";
-        readonly State S;
+        readonly State _state;
 
-        public Tables(State state) { S = state; }
+        public Tables(State state) { _state = state; }
 
         // ---- socket ----
 
         public async Task ServeAsync(WebSocket ws, string userId)
         {
             var conn = new Conn(ws, userId);
-            lock (S.Lock) S.Conns.Add(conn);
+            lock (_state.Lock) _state.Conns.Add(conn);
             var pump = conn.PumpAsync();
             var buffer = new byte[8192];
             try
@@ -70,7 +70,7 @@ namespace GameServer
             catch (Exception) { } // aborted or dropped
             finally
             {
-                lock (S.Lock) S.Conns.Remove(conn);
+                lock (_state.Lock) _state.Conns.Remove(conn);
                 conn.Complete();
                 await pump;
                 if (ws.State == WebSocketState.CloseReceived)
@@ -87,10 +87,10 @@ namespace GameServer
             string ev = J.Str(frame?["event"]);
             JsonNode data = frame?["data"];
             if (data is JsonValue && data.GetValueKind() == System.Text.Json.JsonValueKind.String) data = J.Parse(data.GetValue<string>());
-            lock (S.Lock)
+            lock (_state.Lock)
             {
-                var user = S.UserById(c.UserId);
-                var room = S.RoomById((int)J.Num(data?["roulleteRoomId"], -1));
+                var user = _state.UserById(c.UserId);
+                var room = _state.RoomById((int)J.Num(data?["roulleteRoomId"], -1));
                 if (user == null || ev == null) return;
                 switch (ev)
                 {
@@ -117,7 +117,7 @@ namespace GameServer
             if (room.Manual)
             {
                 // No loop: a fresh game id, so the player's last manual game does not read as a bet of the current one.
-                room.GameId = S.NextGameId();
+                room.GameId = _state.NextGameId();
                 c.Send("TABLE_MESSAGE", TableMessage(room, user, "manual", 0, 0, false));
             }
             else c.Send("TABLE_MESSAGE", TableMessage(room, user, room.State, room.Remaining, room.Total, room.State == "result"));
@@ -143,7 +143,7 @@ namespace GameServer
                 c.Send("ON_BET_RESPONSE_FOUND", new JsonObject { ["success"] = 0, ["message"] = error, ["data"] = null });
                 return;
             }
-            if (room.Manual) { room.GameId = S.NextGameId(); room.HandId = S.NextHandId(); }
+            if (room.Manual) { room.GameId = _state.NextGameId(); room.HandId = _state.NextHandId(); }
             user.Wallet += earlier - total;
             seat.GameId = room.GameId; seat.TotalBet = total; seat.BetData = betData.DeepClone(); seat.Win = 0; seat.Drawn = false;
             c.Send("ON_BET_RESPONSE_FOUND", new JsonObject
@@ -181,9 +181,9 @@ namespace GameServer
         /// <summary>One second of every timed room: counts down, and on a phase's end moves on and tells the table.</summary>
         public void Tick()
         {
-            lock (S.Lock)
+            lock (_state.Lock)
             {
-                foreach (var room in S.Rooms.Where(r => !r.Manual))
+                foreach (var room in _state.Rooms.Where(r => !r.Manual))
                 {
                     if (--room.Remaining > 0) continue;
                     if (room.State == "betting") Phase(room, "stopbetting", 2);
@@ -203,8 +203,8 @@ namespace GameServer
 
         public void NewRound(Room room)
         {
-            room.GameId = S.NextGameId();
-            room.HandId = S.NextHandId();
+            room.GameId = _state.NextGameId();
+            room.HandId = _state.NextHandId();
             Phase(room, room.Manual ? "manual" : "betting", room.BettingSeconds);
         }
 
@@ -216,17 +216,17 @@ namespace GameServer
 
         public void Broadcast(Room room)
         {
-            foreach (var c in S.Conns.Where(c => c.RoomId == room.Id))
+            foreach (var c in _state.Conns.Where(c => c.RoomId == room.Id))
             {
-                var user = S.UserById(c.UserId);
+                var user = _state.UserById(c.UserId);
                 if (user != null) c.Send("TABLE_MESSAGE", TableMessage(room, user, room.State, room.Remaining, room.Total, room.State == "result"));
             }
         }
 
         (int, int) DrawNumber(Room room)
         {
-            int number = room.TenNumbers ? S.Rng.Next(1, 11) : S.Rng.Next(0, room.GameType == 3 ? 38 : 37);
-            int bonus = room.TenNumbers && S.Rng.Next(10) == 0 ? 2 : 1;
+            int number = room.TenNumbers ? _state.Rng.Next(1, 11) : _state.Rng.Next(0, room.GameType == 3 ? 38 : 37);
+            int bonus = room.TenNumbers && _state.Rng.Next(10) == 0 ? 2 : 1;
             return (number, bonus);
         }
 
@@ -244,7 +244,7 @@ namespace GameServer
                     || (room.GameType == 3 && room.LastNumber == 37 && J.Str(b?["betPosition"]) == "00")).Sum(b => J.Num(b?["betAmount"]));
                 seat.Win = stake * (room.TenNumbers ? 10 : 36) * room.LastBonus;
                 seat.Drawn = true;
-                var user = S.UserById(userId);
+                var user = _state.UserById(userId);
                 if (room.TakeBet) seat.Waiting += seat.Win;
                 else if (user != null) user.Wallet += seat.Win;
             }

@@ -59,10 +59,10 @@ namespace UnityEngine
         // The start's loop: frames run in real time while lines are read on a background
         // thread; each line is run on this (the frame) thread. Ends on `quit`, at the end of the
         // input (once the lines read are done) or when the game calls Application.Quit.
-        public static void RunConsole(TextReader input, TextWriter output)
+        public static void RunConsole(TextReader input, TextWriter writer)
         {
             TextWriter previous = Output;
-            Output = output;
+            Output = writer;
             var lines = new ConcurrentLines();
             var reader = new Thread(() =>
             {

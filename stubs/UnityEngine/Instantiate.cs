@@ -34,20 +34,20 @@ namespace UnityEngine
                     CopyFields(from, pair.Value, from.GetType(), map, 0);
             }
 
-            Transform t = copy.transform;
-            Transform s = source.transform;
-            t.localScaleValue = s.localScaleValue;
+            Transform copyTransform = copy.transform;
+            Transform sourceTransform = source.transform;
+            copyTransform.localScaleValue = sourceTransform.localScaleValue;
             if (parent != null && keepLocalValues)
             {
-                t.localPositionValue = s.localPositionValue;
-                t.localRotationValue = s.localRotationValue;
-                t.Attach(parent, -1);
+                copyTransform.localPositionValue = sourceTransform.localPositionValue;
+                copyTransform.localRotationValue = sourceTransform.localRotationValue;
+                copyTransform.Attach(parent, -1);
             }
             else
             {
-                t.localPositionValue = position ?? s.position;
-                t.localRotationValue = rotation ?? s.rotation;
-                t.Attach(null, -1);
+                copyTransform.localPositionValue = position ?? sourceTransform.position;
+                copyTransform.localRotationValue = rotation ?? sourceTransform.rotation;
+                copyTransform.Attach(null, -1);
             }
             LifeCycle.Sync(copy);
             return original is GameObject ? copy : map[original];
