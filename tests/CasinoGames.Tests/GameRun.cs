@@ -170,8 +170,10 @@ namespace CasinoGames.Tests
 
         private static readonly (int id, int gameType, int isTakeBet)[] SeedRooms =
         {
-            (101, 1, 0), (102, 6, 1), (103, 5, 0), (104, 3, 0), (105, 11, 0),
-            (106, 12, 0), (107, 17, 0), (108, 15, 0), (109, 13, 0), (110, 18, 0)
+            (101, (int)GameTypes.FunTargetTimer, 0), (102, (int)GameTypes.FunTarget, 1), (103, (int)GameTypes.Spin2WinProTimer, 0),
+            (104, (int)GameTypes.AmericanRoulette, 0), (105, (int)GameTypes.AB_Spin, 0), (106, (int)GameTypes.RouletteTimer, 0),
+            (107, (int)GameTypes.GreenTable, 0), (108, (int)GameTypes.RouletteTimerManualMode, 0), (109, (int)GameTypes.FunCasino, 0),
+            (110, (int)GameTypes.GoldenJackpot, 0)
         };
 
         /// <summary>Replaces the rooms by the seeded ones with other round lengths, leaving out some ids.</summary>

@@ -11,7 +11,7 @@ namespace CasinoGames.Tests
     public class MainMenuTests
     {
         [Fact]
-        public void M1_LogIn_RefusesEmptyFieldsAndWrongPassword_ThenShowsTheLobby()
+        public void LogIn_RefusesEmptyFieldsAndWrongPassword_ThenShowsTheLobby()
         {
             using var run = new GameRun();
             run.WaitFor(() => run.Active(LoginPanel + "LoginButton"), "the login screen");
@@ -36,7 +36,7 @@ namespace CasinoGames.Tests
         }
 
         [Fact]
-        public void M2_RememberMe_FillsTheFieldsAtTheNextStart()
+        public void RememberMe_FillsTheFieldsAtTheNextStart()
         {
             using var run = new GameRun();
             run.WaitFor(() => run.Active(LoginPanel + "LoginButton"), "the login screen");
@@ -53,7 +53,7 @@ namespace CasinoGames.Tests
         }
 
         [Fact]
-        public void M3_SignUp_RefusesBadInput_ThenRegistersOnce()
+        public void SignUp_RefusesBadInput_ThenRegistersOnce()
         {
             using var run = new GameRun();
             run.WaitFor(() => run.Active(LoginPanel + "SignUpButton"), "the login screen");
@@ -90,7 +90,7 @@ namespace CasinoGames.Tests
         }
 
         [Fact]
-        public void M4_Lobby_ShowsTheAssignedRooms_AndEveryRoomOpensItsScene()
+        public void Lobby_ShowsTheAssignedRooms_AndEveryRoomOpensItsScene()
         {
             using var run = new GameRun();
             run.Login("player2", "pass456");
@@ -123,7 +123,7 @@ namespace CasinoGames.Tests
         }
 
         [Fact]
-        public void M5_Settings_FillTheTexts_AnOlderAppDownloadsTheUpdate_AndMaintenanceQuits()
+        public void Settings_FillTheTexts_AnOlderAppDownloadsTheUpdate_AndMaintenanceQuits()
         {
             using var run = new GameRun();
             run.Login();
@@ -143,7 +143,7 @@ namespace CasinoGames.Tests
         }
 
         [Fact]
-        public void M6_AdminUpdates_ReachTheLobbyAndTheTable()
+        public void AdminUpdates_ReachTheLobbyAndTheTable()
         {
             using var run = new GameRun();
             run.Login();
@@ -171,7 +171,7 @@ namespace CasinoGames.Tests
         }
 
         [Fact]
-        public void M7_WalletMenu_OpensItsScreens_SharesTheLink_AndLogsOut()
+        public void WalletMenu_OpensItsScreens_SharesTheLink_AndLogsOut()
         {
             using var run = new GameRun();
             run.Login();
@@ -200,7 +200,7 @@ namespace CasinoGames.Tests
         }
     
         [Fact]
-        public void M8_AddCash_ChecksAmountRefNoAndScreenshot_ThenUploadsTheForm()
+        public void AddCash_ChecksAmountRefNoAndScreenshot_ThenUploadsTheForm()
         {
             using var run = new GameRun();
             run.Login();
@@ -251,7 +251,7 @@ namespace CasinoGames.Tests
         }
 
         [Fact]
-        public void M9_AddCashOnAndroid_ChecksTheAmount_ThenSendsTheRequest()
+        public void AddCashOnAndroid_ChecksTheAmount_ThenSendsTheRequest()
         {
             StandInHost.Platform = RuntimePlatform.Android;
             try
@@ -278,7 +278,7 @@ namespace CasinoGames.Tests
         }
 
         [Fact]
-        public void M10_Withdraw_RefusesEmptyTooLargeAndNonNumericAmounts_ThenRefreshesTheBalance()
+        public void Withdraw_RefusesEmptyTooLargeAndNonNumericAmounts_ThenRefreshesTheBalance()
         {
             using var run = new GameRun();
             run.Login();
@@ -305,7 +305,7 @@ namespace CasinoGames.Tests
         }
 
         [Fact]
-        public void M11_MenuScreens_BlockedAccount_Resume_KeyA_CloseAndMessages()
+        public void MenuScreens_BlockedAccount_Resume_KeyA_CloseAndMessages()
         {
             using var run = new GameRun();
             run.WaitFor(() => run.Active(LoginPanel + "LoginButton"), "the login screen");

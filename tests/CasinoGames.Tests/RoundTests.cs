@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using CasinoGames;
+using Example;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -9,20 +10,18 @@ using static CasinoGames.Tests.GameRun;
 
 namespace CasinoGames.Tests
 {
-    /// <summary>G7–G12: results, take bet, history, table buttons, manual mode, reconnection and what follows a spin.</summary>
+    /// <summary>Results, take bet, history, table buttons, manual mode, reconnection and what follows a spin.</summary>
     public class RoundTests
     {
-        private static readonly int[] Reds = { 1, 3, 5, 7, 9, 12, 14, 16, 18, 19, 21, 23, 25, 27, 30, 32, 34, 36 };
-
         private static ResultData Result => InGameManager.instance.GetResultData();
 
-        private static string T(GameRun run, string path) => run.Text(run.Scene + path);
+        private static string SceneText(GameRun run, string path) => run.Text(run.Scene + path);
 
-        private static double Balance(GameRun run) => double.Parse(T(run, "Root/Balance"), CultureInfo.InvariantCulture);
+        private static double Balance(GameRun run) => double.Parse(SceneText(run, "Root/Balance"), CultureInfo.InvariantCulture);
 
-        private static string[] Slots(GameRun run, string part = "Number") => Enumerable.Range(0, 10).Select(i => T(run, "Root/History/Slot" + i + "/" + part)).ToArray();
+        private static string[] Slots(GameRun run, string part = "Number") => Enumerable.Range(0, 10).Select(i => SceneText(run, "Root/History/Slot" + i + "/" + part)).ToArray();
 
-        private static Color Colour(int n) => n == 0 ? Color.green : Reds.Contains(n) ? Color.red : Color.black;
+        private static Color Colour(int n) => n == 0 ? Color.green : GameScene.RedNumbers.Contains(n) ? Color.red : Color.black;
 
         private static void WaitForSpinEnd(GameRun run) => run.WaitFor(() => run.Active(run.Scene + "Table/Token"), "the wheel to stop", 30);
 
@@ -52,7 +51,7 @@ namespace CasinoGames.Tests
         }
 
         [Fact]
-        public void G7_Result_SpinsToTheNumber_PaysTheWinWithSoundAndPopUp_AndAddsItToTheHistory()
+        public void Result_SpinsToTheNumber_PaysTheWinWithSoundAndPopUp_AndAddsItToTheHistory()
         {
             using var run = AtTable(GameTypes.Spin2WinProTimer, Scenes.Spin2WinProTimer, resultSeconds: 8);
             string s = run.Scene;
@@ -68,19 +67,19 @@ namespace CasinoGames.Tests
             AssertTokenOver(run, n.ToString());
             Assert.Contains("Number" + n, StandInHost.SoundsPlayed);
             Assert.Equal(9900 + win, Balance(run));
-            Assert.Equal(win.ToString(), T(run, "Root/Win"));
-            Assert.Equal("Congratulations!!! you won.", T(run, "Root/TableText"));
+            Assert.Equal(win.ToString(), SceneText(run, "Root/Win"));
+            Assert.Equal("Congratulations!!! you won.", SceneText(run, "Root/TableText"));
             Assert.Equal(before, Slots(run)); // the bar leaves the new number out while the wheel shows it
             string gameId = InGameManager.instance.GetTableRoomDetails().gameId;
-            run.WaitFor(() => run.Active(s + "Root/WinPopUp/Win") && T(run, "Root/WinPopUp/Win") == win + ".00", "the win pop-up", 5);
-            Assert.Equal(win > 100 ? "2X" : "", T(run, "Root/WinPopUp/Bonus"));
+            run.WaitFor(() => run.Active(s + "Root/WinPopUp/Win") && SceneText(run, "Root/WinPopUp/Win") == win + ".00", "the win pop-up", 5);
+            Assert.Equal(win > 100 ? "2X" : "", SceneText(run, "Root/WinPopUp/Bonus"));
             Assert.Contains("Win", StandInHost.SoundsPlayed);
             WaitForRoundAfter(run, gameId);
             Assert.Equal(before.Skip(1).Append(n.ToString()), Slots(run));
         }
 
         [Fact]
-        public void G7_ALoss_HighlightsTheNumber_ClearsTheChips_AndKeepsTheStake()
+        public void ALoss_HighlightsTheNumber_ClearsTheChips_AndKeepsTheStake()
         {
             using var run = AtTable(GameTypes.AmericanRoulette, Scenes.AmericanRoulette);
             string s = run.Scene;
@@ -97,12 +96,12 @@ namespace CasinoGames.Tests
                 Assert.True(run.Active(s + "Table/0/" + n + "/HighLightEffect"));
             run.WaitFor(() => run.Find(s + "ChipsOnTable/Chip") == null, "the chips to go");
             Assert.Equal(9990, Balance(run));
-            Assert.Equal("0", T(run, "Root/Win"));
+            Assert.Equal("0", SceneText(run, "Root/Win"));
             Assert.DoesNotContain("Win", StandInHost.SoundsPlayed);
         }
 
         [Fact]
-        public void G8_TakeBet_TheWinWaitsThroughTheNextRound_AndTakingItCountsTheBalanceUp()
+        public void TakeBet_TheWinWaitsThroughTheNextRound_AndTakingItCountsTheBalanceUp()
         {
             using var run = AtTable(GameTypes.FunTarget, Scenes.FunTarget);
             string s = run.Scene, take = s + "Root/Buttons/TakeBet";
@@ -112,7 +111,7 @@ namespace CasinoGames.Tests
             WaitForSpinEnd(run);
             int win = 100 * Result.bonus;
             run.WaitFor(() => run.Interactable(take), "the take button");
-            Assert.Equal(win.ToString(), T(run, "Root/Win"));
+            Assert.Equal(win.ToString(), SceneText(run, "Root/Win"));
             WaitForRoundAfter(run, InGameManager.instance.GetTableRoomDetails().gameId);
             Assert.True(run.Interactable(take));
             Assert.Equal(9900, Balance(run));
@@ -125,24 +124,24 @@ namespace CasinoGames.Tests
         }
 
         [Fact]
-        public void G9_HistoryBar_ColoursAndAlignsRouletteNumbers_AndShowsTheBonusOnFunTargetTimer()
+        public void HistoryBar_ColoursAndAlignsRouletteNumbers_AndShowsTheBonusOnFunTargetTimer()
         {
             using var run = AtTable(GameTypes.RouletteTimer, Scenes.RouletteTimer);
             foreach (Text number in Enumerable.Range(0, 10).Select(i => run.Find(run.Scene + "Root/History/Slot" + i + "/Number").GetComponent<Text>()))
             {
                 int n = int.Parse(number.text);
-                Assert.Equal((Colour(n), n == 0 ? TextAnchor.MiddleCenter : Reds.Contains(n) ? TextAnchor.MiddleRight : TextAnchor.MiddleLeft), (number.color, number.alignment));
+                Assert.Equal((Colour(n), n == 0 ? TextAnchor.MiddleCenter : GameScene.RedNumbers.Contains(n) ? TextAnchor.MiddleRight : TextAnchor.MiddleLeft), (number.color, number.alignment));
             }
 
             run.Click(run.Scene + "Root/CloseButton");
             run.WaitFor(() => run.Active(Lobby + "Rooms/FunTargetTimer"), "the lobby");
             run.EnterTable(GameTypes.FunTargetTimer, Scenes.FunTargetTimer);
-            run.WaitFor(() => T(run, "Root/History/Slot9/Number") != "", "the history bar");
+            run.WaitFor(() => SceneText(run, "Root/History/Slot9/Number") != "", "the history bar");
             Assert.All(Slots(run, "Bonus"), b => Assert.Matches("^[12]x$", b));
         }
 
         [Fact]
-        public void G9_GoldenJackpot_CardsAndNumberStats_AndThePlayHistoryOfTheRoundPlayed()
+        public void GoldenJackpot_CardsAndNumberStats_AndThePlayHistoryOfTheRoundPlayed()
         {
             using var run = AtTable(GameTypes.GoldenJackpot, Scenes.GoldenJackpot);
             string s = run.Scene;
@@ -154,20 +153,20 @@ namespace CasinoGames.Tests
 
             // Hot numbers come up at least as often as the rest, cold ones at most; shares count distinct numbers.
             var counts = history.GroupBy(x => x).ToDictionary(g => g.Key, g => g.Count());
-            int[] Stat(string kind) => Enumerable.Range(0, 5).Select(i => int.Parse(T(run, "Root/History/Stats/" + kind + i + "/Text"))).ToArray();
+            int[] Stat(string kind) => Enumerable.Range(0, 5).Select(i => int.Parse(SceneText(run, "Root/History/Stats/" + kind + i + "/Text"))).ToArray();
             int[] hot = Stat("Hot"), cold = Stat("Cold");
             Assert.All(counts.Keys.Except(hot), k => Assert.True(counts[k] <= hot.Min(h => counts[h])));
             Assert.All(counts.Keys.Except(cold), k => Assert.True(counts[k] >= cold.Max(c => counts[c])));
             var nonZero = counts.Keys.Where(k => k != 0).ToList();
-            double Share(string name) => Math.Round(double.Parse(T(run, "Root/History/Stats/" + name).TrimEnd('%'), CultureInfo.InvariantCulture) * counts.Count / 100, 1);
-            Assert.Equal(new double[] { nonZero.Count(Reds.Contains), nonZero.Count(k => !Reds.Contains(k)), nonZero.Count(k => k % 2 == 0), nonZero.Count(k => k % 2 == 1) },
+            double Share(string name) => Math.Round(double.Parse(SceneText(run, "Root/History/Stats/" + name).TrimEnd('%'), CultureInfo.InvariantCulture) * counts.Count / 100, 1);
+            Assert.Equal(new double[] { nonZero.Count(GameScene.RedNumbers.Contains), nonZero.Count(k => !GameScene.RedNumbers.Contains(k)), nonZero.Count(k => k % 2 == 0), nonZero.Count(k => k % 2 == 1) },
                 new[] { "Red", "Black", "Even", "Odd" }.Select(Share));
 
             run.Click(s + "Root/Chips/Chip10");
             run.Do("tap " + s + "Table/0/17");
             run.Click(s + "Root/Buttons/Submit");
-            run.WaitFor(() => T(run, "Root/HandId") != "HandId :\n", "the hand id");
-            string handId = T(run, "Root/HandId").Substring(9);
+            run.WaitFor(() => SceneText(run, "Root/HandId") != "HandId :\n", "the hand id");
+            string handId = SceneText(run, "Root/HandId").Substring(9);
             WaitForSpinEnd(run);
             string n = Result.number;
             run.WaitForNextRound();
@@ -193,7 +192,7 @@ namespace CasinoGames.Tests
         }
 
         [Fact]
-        public void G10_TableButtons_OpenTheirScreens_ZoomAfterTheSpinUnlessOff_AndClose()
+        public void TableButtons_OpenTheirScreens_ZoomAfterTheSpinUnlessOff_AndClose()
         {
             using var run = AtTable(GameTypes.RouletteTimerManualMode, Scenes.RouletteTimer);
             string s = run.Scene;
@@ -217,7 +216,7 @@ namespace CasinoGames.Tests
         }
 
         [Fact]
-        public void G11_ManualMode_SpinDrawsAtOnce_AutoSpinRepeatsTheBet_AndTheHistoryIsLocal()
+        public void ManualMode_SpinDrawsAtOnce_AutoSpinRepeatsTheBet_AndTheHistoryIsLocal()
         {
             using var run = AtTable(GameTypes.RouletteTimerManualMode, Scenes.RouletteTimer);
             string s = run.Scene;
@@ -240,18 +239,18 @@ namespace CasinoGames.Tests
         }
 
         [Fact]
-        public void G12_AfterADroppedSocket_TheTableGoesOn_AndAResumeLeadsBackToTheMenu()
+        public void AfterADroppedSocket_TheTableGoesOn_AndAResumeLeadsBackToTheMenu()
         {
             using var run = AtTable(GameTypes.AB_Spin, Scenes.AB_Spin);
             string s = run.Scene;
             run.Admin("drop", new { });
             run.WaitForNextRound();
-            int left = int.Parse(T(run, "Root/CountDown/Text"));
+            int left = int.Parse(SceneText(run, "Root/CountDown/Text"));
             run.Click(s + "Root/Chips/Chip10");
             run.Do("tap " + s + "Table/0/4");
             run.Click(s + "Root/Buttons/Submit");
-            run.WaitFor(() => T(run, "Root/HandId") != "HandId :\n", "the accepted bet");
-            run.WaitFor(() => int.Parse(T(run, "Root/CountDown/Text")) < left, "the countdown");
+            run.WaitFor(() => SceneText(run, "Root/HandId") != "HandId :\n", "the accepted bet");
+            run.WaitFor(() => int.Parse(SceneText(run, "Root/CountDown/Text")) < left, "the countdown");
 
             run.Do("pause");
             run.Do("resume");
@@ -259,7 +258,7 @@ namespace CasinoGames.Tests
         }
 
         [Fact]
-        public void G12_AfterASpin_GoldenJackpotShowsTheWinningPanel_AndMaintenanceQuitsOnOk()
+        public void AfterASpin_GoldenJackpotShowsTheWinningPanel_AndMaintenanceQuitsOnOk()
         {
             using var run = AtTable(GameTypes.GoldenJackpot, Scenes.GoldenJackpot);
             string s = run.Scene;
@@ -270,7 +269,7 @@ namespace CasinoGames.Tests
 
             run.WaitFor(() => run.Active(s + "Root/WinningPanel"), "the winning panel", 10);
             AssertCard(run.Find(s + "Root/WinningPanel").transform, int.Parse(Result.number));
-            Assert.Equal("Back in ten minutes", T(run, "Root/Message/Text"));
+            Assert.Equal("Back in ten minutes", SceneText(run, "Root/Message/Text"));
             run.Click(s + "Root/Message/Single/OkButton");
             run.WaitFor(() => StandInHost.IsQuit, "the app to quit");
         }

@@ -4,7 +4,7 @@ using static CasinoGames.Tests.GameRun;
 
 namespace CasinoGames.Tests
 {
-    /// <summary>The rules the jobs rest on: caps per scene, the previous bet.</summary>
+    /// <summary>Betting rules: the caps per scene and the previous bet.</summary>
     public class RulesTests
     {
         [Fact]
